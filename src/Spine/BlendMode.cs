@@ -1,0 +1,11 @@
+namespace Spine {
+	/// <summary>
+	/// Declaration order fixes each value's integer, starting at zero.
+	/// </summary>
+	public enum BlendMode {
+		normal,
+		additive,
+		multiply,
+		screen
+	}
+}

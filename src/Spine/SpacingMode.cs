@@ -1,0 +1,10 @@
+namespace Spine {
+	/// <summary>
+	/// Declaration order fixes each value's integer, starting at zero.
+	/// </summary>
+	public enum SpacingMode {
+		Length,
+		Fixed,
+		Percent
+	}
+}

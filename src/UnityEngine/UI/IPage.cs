@@ -1,0 +1,10 @@
+using UnityEngine.UI;
+
+namespace UnityEngine.UI {
+	/// <summary>
+	/// Index bounds are left to each implementer.
+	/// </summary>
+	public interface IPage {
+		void ShowPage (int index);
+	}
+}
