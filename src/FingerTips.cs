@@ -18,7 +18,7 @@ public class FingerTips : MonoBehaviour {
         return go.GetComponent<FingerTips>();
     }
 
-    public void showTips(Vector3 startPos, Vector3 toPos, float tweenTime,int loopCount)
+    public void showTips(Vector3 startPos, Vector3 toPos, float tweenTime = 2f,int loopCount = -1)
     {
         transform.position= startPos;
         // Restart loops jump back to startPos each cycle. A loopCount of -1 loops forever, so the
@@ -29,7 +29,7 @@ public class FingerTips : MonoBehaviour {
         });
     }
 
-    public void showScale(Vector3 pos,Vector3 startScale,Vector3 toScale,float tweenTime,int loopCount)
+    public void showScale(Vector3 pos,Vector3 startScale,Vector3 toScale,float tweenTime,int loopCount = -1)
     {
         // Kills any running tween on this transform first, so a new hint does not fight an old
         // one.

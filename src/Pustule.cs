@@ -2,7 +2,7 @@ using UnityEngine;
 using DG.Tweening;
 
 /// <summary>
-/// A pimple that goes Normal, then Broken, then Pastered, then DisAppear.
+/// A pimple that goes NeedClear, then Broken, then Pastered, then DisAppear.
 /// </summary>
 public class Pustule : MonoBehaviour {
 
@@ -11,7 +11,7 @@ public class Pustule : MonoBehaviour {
 	private PustuleType m_pustuleType;
 
 	public enum PustuleType{
-		Normal,
+		NeedClear,
 		Broken,
 		Pastered,
 		DisAppear
@@ -32,7 +32,7 @@ public class Pustule : MonoBehaviour {
 	public void reset(){
 		transform.DOKill ();
 		transform.localScale = Vector3.one;
-		m_pustuleType = PustuleType.Normal;
+		m_pustuleType = PustuleType.NeedClear;
 		GetComponent<SpriteRenderer> ().sprite = m_nomalSprite;
 	}
 

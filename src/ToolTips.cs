@@ -12,7 +12,8 @@ public class ToolTips : MonoBehaviour
 				FACE_TOP_RIGHT,
 				FACE_BOTTOM_RIGHT,
 				FACE_BOTTOM_LEFT,
-				FACE_TOP_LEFT
+				FACE_TOP_LEFT,
+				DOWN
 		}
 
 		void Start ()

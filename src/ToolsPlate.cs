@@ -34,7 +34,7 @@ public class ToolsPlate : MonoBehaviour {
 		AudioManager.Instance.PlaySoundEffect ("UI/RopeSwing", 1f, 0.5f);
 	}
 
-	public void hideTools(float delay){
+	public void hideTools(float delay = 0f){
         touchBlockLayer.gameObject.SetActive(true);
 
 		transform.DOLocalMoveX (-200, 1).SetDelay(delay).OnComplete (delegate {

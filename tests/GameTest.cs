@@ -1,0 +1,97 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Base of every test: an empty world, a main camera, the saves loaded, and the few builders
+/// that many jobs need (the loader prefab, pop-up prefabs, scene objects by path).
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+    protected GameTest()
+    {
+        Host.Reset();
+        var camera = new GameObject("Main Camera");
+        camera.AddComponent<Camera>();
+        camera.transform.position = new Vector3(0, 0, -10);
+        GameObject.DontDestroyOnLoad(camera);
+        PluginManager.netAvailable = true;
+        LoadSaves();
+    }
+
+    public void Dispose()
+    {
+        Host.Reset();
+    }
+
+    protected static void LoadSaves()
+    {
+        GameData.Instance.loadDatas();
+        UnlockManager.instance.loadData();
+    }
+
+    /// <summary>The SceneLoading2 prefab that every scene change instantiates.</summary>
+    protected static SceneLoading2 AddLoader()
+    {
+        var loader = Prefab("SceneLoading2", "loadingContent");
+        var loading = loader.AddComponent<SceneLoading2>();
+        loading.group = loader.AddComponent<CanvasGroup>();
+        loading.loadingContent = loader.transform.Find("loadingContent");
+        return loading;
+    }
+
+    /// <summary>A prefab registered under path, with empty children at the given relative paths.</summary>
+    protected static GameObject Prefab(string path, params string[] children)
+    {
+        var go = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
+        Host.AddResource(path, go);
+        foreach (var child in children) Child(go, child);
+        return go;
+    }
+
+    /// <summary>A pop-up prefab with its controller and view effect.</summary>
+    protected static T Popup<T>(string path, params string[] children) where T : Component
+    {
+        var go = Prefab(path, children);
+        go.AddComponent<RectTransform>();
+        go.AddComponent<ViewEffect>();
+        return go.AddComponent<T>();
+    }
+
+    /// <summary>Finds or makes the object at a relative path under parent.</summary>
+    protected static GameObject Child(GameObject parent, string path)
+    {
+        var current = parent.transform;
+        foreach (var name in path.Split('/'))
+        {
+            var next = current.Find(name);
+            if (next == null)
+            {
+                next = new GameObject(name).transform;
+                next.SetParent(current, false);
+            }
+            current = next;
+        }
+        return current.gameObject;
+    }
+
+    /// <summary>Finds or makes a scene object at an absolute path such as "/Canvas/btn_shop".</summary>
+    protected static GameObject Scene(string path)
+    {
+        var names = path.TrimStart('/').Split(new[] { '/' }, 2);
+        var root = GameObject.Find("/" + names[0]) ?? new GameObject(names[0]);
+        return names.Length == 1 ? root : Child(root, names[1]);
+    }
+
+    /// <summary>Runs frames until the condition holds, failing after the given seconds.</summary>
+    protected static void RunUntil(Func<bool> condition, float seconds = 20f)
+    {
+        for (float t = 0; !condition(); t += 1f / 60f)
+        {
+            Assert.True(t < seconds, "condition not met in " + seconds + " s");
+            Host.Step();
+        }
+    }
+}
