@@ -60,7 +60,7 @@ namespace UnityEngine
                 else { type = "s"; text = (string)kv.Value; }
                 sb.Append(type).Append('\t').Append(Escape(kv.Key)).Append('\t').Append(Escape(text)).Append('\n');
             }
-            string tmp = FilePath + ".tmp";
+            string tmp = FilePath + "." + Environment.ProcessId + ".tmp";
             File.WriteAllText(tmp, sb.ToString());
             File.Move(tmp, FilePath, true);
         }
