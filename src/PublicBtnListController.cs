@@ -46,6 +46,7 @@ public class PublicBtnListController : MonoBehaviour
 
         EventTriggerListener.Get(m_soundBtn.gameObject).OnDown += (go, eventData) => { clickSound(); };
 
+        EventTriggerListener.Get(transform.Find("btn_photo").gameObject).OnDown += (go, eventData) => { clickPhoto(); };
     }
 
     /// <summary>
