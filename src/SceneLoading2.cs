@@ -188,6 +188,7 @@ public class SceneLoading2 : MonoBehaviour
         if (OnRemoved != null)
         {
             OnRemoved();
+            OnRemoved = null;
         }
     }
 }

@@ -18,7 +18,12 @@ public class LaunchTests : GameTest
         Assert.True(GameData.Instance.FirstRunApp);
         Assert.Contains(Object.FindObjectOfType<AudioManager>().GetComponents<AudioSource>(), s => s.isPlaying && s.clip == controller.bgMusic);
 
-        RunUntil(() => Host.SceneName == "HomePage" && Object.FindObjectOfType<SceneLoading2>() == null);
+        RunUntil(() =>
+        {
+            var loader = Object.FindObjectOfType<SceneLoading2>();
+            Assert.False(loader != null && loader.group.alpha > 0, "no tips on launch");
+            return Host.SceneName == "HomePage" && loader == null;
+        });
         Assert.True(Time.time >= 4f);
         Assert.Equal(EventHelper.ScreenName_Home, ModuleManager.Instance.LastModule);
     }
