@@ -352,8 +352,9 @@ public class UIController : ScreenShotUI
             // Going to the next level is requested before the map scene is loaded.
             MapUIController.GO_LEVEL(GameData.Instance.CurrentLevelId + 1);
         }
-        // Exactly equal to 3 then reset, so the rate prompt shows on every third completion.
-        if (LevelFinishCount == 3)
+        // Reset once it reaches 3, so the rate prompt shows on every third completion; replays can
+        // carry the count past 3 before the player returns to the map.
+        if (LevelFinishCount >= 3)
         {
             LevelFinishCount = 0;
             StartCoroutine(showRateUS());
@@ -436,7 +437,8 @@ public class UIController : ScreenShotUI
             m_bookSoundId = AudioManager.Instance.PlayMusic(bookSound, 1f, false, false);
         };
         yield return new WaitForSeconds(soundTime);
-        book.OnClickClose();
+        if (book != null)
+            book.OnClickClose();
     }
 
     void gotoMap(float delay)
