@@ -184,6 +184,10 @@ public class MakeUpUI : UIController
                 makeupNpc.changeLip(true);
                 lipglossTool.finishTool();
             }
+            else
+            {
+                lipglossTool.SetDragEnable(true);
+            }
         };
         lipglossView.OnCloseEnd += () =>
         {
