@@ -84,18 +84,22 @@ public class BaseTool : MonoBehaviour
 
     #region input from the drag
 
+    /// <summary>
+    /// Taps need the touch switch, drags the drag switch; a lock or the enable check refuses both.
+    /// </summary>
     internal bool canClick()
     {
-        if (m_isLocked || !m_touchEnable)
-            return false;
-        if (toolEnableCheckHandler != null && !toolEnableCheckHandler(this))
-            return false;
-        return true;
+        return m_touchEnable && isEnabled();
     }
 
     internal bool canDrag()
     {
-        return m_dragEnable && canClick();
+        return m_dragEnable && isEnabled();
+    }
+
+    bool isEnabled()
+    {
+        return !m_isLocked && (toolEnableCheckHandler == null || toolEnableCheckHandler(this));
     }
 
     internal void dragClick(UGUIDrag drag)

@@ -57,11 +57,11 @@ public class EyebrowTool : RubTool {
 			// The face brow is hidden so it cannot reopen a close-up once its hairs are gone.
 			m_currentEyeBrowCol.gameObject.SetActive(false);
 			m_currentEyeBrowCol = null;
-			if(eyebrowView.isAllDone()){
+			if(originalColliders.GetComponentsInChildren<Collider2D>().Length == 0){
 				finishTool();
+				SetDragEnable(false);
+				SetTouchEnable(false);
 			}
-			SetDragEnable(false);
-			SetTouchEnable(false);
 			m_drag.BackPosition();
 			hideScissorsView();
 		}
