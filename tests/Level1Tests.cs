@@ -432,6 +432,7 @@ public class Level1Tests : GameTest
         Add<Toggle>(list, "btn_sound");
         Child(list, "btn_shop");
         Child(list, "btn_home");
+        Child(list, "btn_photo");
         return list.AddComponent<PublicBtnListController>();
     }
 

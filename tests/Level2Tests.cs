@@ -429,6 +429,7 @@ public class Level2Tests : GameTest
         Obj(list, "btn_sound").AddComponent<Toggle>();
         Obj(list, "btn_shop");
         Obj(list, "btn_home");
+        Obj(list, "btn_photo");
         list.AddComponent<PublicBtnListController>();
         Build();
         var pasters = PopAll();

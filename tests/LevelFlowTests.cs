@@ -48,6 +48,7 @@ public class LevelFlowTests : GameTest
         Child(btns, "btn_sound").AddComponent<Toggle>();
         Child(btns, "btn_shop");
         Child(btns, "btn_home");
+        Child(btns, "btn_photo");
         ui.publicBtnListController = btns.AddComponent<PublicBtnListController>();
         var npc = Scene("/GameLayer/npc");
         npc.AddComponent<SkeletonAnimation>();
