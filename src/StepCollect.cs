@@ -52,7 +52,7 @@ public class StepCollect : MonoBehaviour {
 		// The new step is shown before the old one is hidden, so at no point are both hidden.
 		cur.SetActive(true);
 
-		if(m_active) {
+		if(m_active && m_active != cur) {
 			m_active.SetActive(false);
 		}
 		
@@ -75,7 +75,7 @@ public class StepCollect : MonoBehaviour {
 		GameObject cur = steps[m_stepIndex];
 		cur.SetActive(true);
 		
-		if(m_active) {
+		if(m_active && m_active != cur) {
 			m_active.SetActive(false);
 		}
 		
