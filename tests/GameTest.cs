@@ -85,6 +85,18 @@ public abstract class GameTest : IDisposable
         return names.Length == 1 ? root : Child(root, names[1]);
     }
 
+    /// <summary>A player's tap, then time for the button's squash tween and its handler.</summary>
+    protected static void Tap(GameObject go, float seconds = 0.5f)
+    {
+        Host.Click(go);
+        Host.Run(seconds);
+    }
+
+    protected static void Tap(string path, float seconds = 0.5f)
+    {
+        Tap(GameObject.Find(path), seconds);
+    }
+
     /// <summary>Runs frames until the condition holds, failing after the given seconds.</summary>
     protected static void RunUntil(Func<bool> condition, float seconds = 20f)
     {

@@ -32,12 +32,6 @@ public class HomeTests : GameTest
         return home;
     }
 
-    static void Tap(string path)
-    {
-        Host.Click(GameObject.Find(path));
-        Host.Run(0.5f);
-    }
-
     static T Shown<T>() where T : Component
     {
         RunUntil(() => Object.FindObjectOfType<T>() != null);

@@ -63,12 +63,6 @@ public class LevelFlowTests : GameTest
         return Object.FindObjectOfType<AudioManager>().GetComponents<AudioSource>().Any(s => s.isPlaying && s.clip == Resources.Load<AudioClip>(path));
     }
 
-    static void Tap(string path)
-    {
-        Host.Click(GameObject.Find(path));
-        Host.Run(1f);
-    }
-
     /// <summary>Finishes every tool once the book has closed by itself.</summary>
     void FinishAll()
     {
@@ -82,7 +76,7 @@ public class LevelFlowTests : GameTest
         FinishAll();
         RunUntil(() => Object.FindObjectOfType<LevelPhoto>() != null);
         Host.Run(1f);
-        Tap("/Canvas/LevelPhoto(Clone)/content/closeBtn");
+        Tap("/Canvas/LevelPhoto(Clone)/content/closeBtn", 1f);
         return Stars();
     }
 
@@ -165,7 +159,7 @@ public class LevelFlowTests : GameTest
         Host.Run(1f);
         Assert.Equal(1f, photo.photoImage.color.a);
         Assert.Equal("phone_2", photo.photoImage.sprite.texture.name);
-        Tap("/Canvas/LevelPhoto(Clone)/content/closeBtn");
+        Tap("/Canvas/LevelPhoto(Clone)/content/closeBtn", 1f);
         Assert.True(photo == null);
         Assert.NotNull(Stars());
     }
@@ -176,7 +170,7 @@ public class LevelFlowTests : GameTest
         FinishAll();
         RunUntil(() => Object.FindObjectOfType<LevelPhoto>() != null);
         Host.Run(1f);
-        Tap("/Canvas/LevelPhoto(Clone)/content/downLoadBtn");
+        Tap("/Canvas/LevelPhoto(Clone)/content/downLoadBtn", 1f);
         Assert.Null(Object.FindObjectOfType<LevelPhoto>());
         Assert.NotNull(Stars());
     }
@@ -187,7 +181,7 @@ public class LevelFlowTests : GameTest
         var view = Complete();
         Assert.Equal("Level 2", view.levelTxt.text);
         Assert.Equal(new[] { true, true, true }, Shown(view));
-        Tap("/Canvas/starView(Clone)/content/replayBtn");
+        Tap("/Canvas/starView(Clone)/content/replayBtn", 1f);
         Assert.All(ui.toolsPlate.GetComponentsInChildren<BaseTool>(), t => Assert.False(t.toolFinished));
         Assert.Null(GameObject.Find("/Canvas/particles_finishlevel"));
         Assert.NotNull(Complete());
@@ -197,7 +191,7 @@ public class LevelFlowTests : GameTest
     public void StarViewHomeGoesBackToTheMap()
     {
         Complete();
-        Tap("/Canvas/starView(Clone)/content/homeBtn");
+        Tap("/Canvas/starView(Clone)/content/homeBtn", 1f);
         RunUntil(() => Host.SceneName == "MapPage");
         Assert.Null(Object.FindObjectOfType<RateUS>());
     }
@@ -208,13 +202,13 @@ public class LevelFlowTests : GameTest
         for (int i = 0; i < 3; i++)
         {
             Complete();
-            Tap("/Canvas/starView(Clone)/content/replayBtn");
+            Tap("/Canvas/starView(Clone)/content/replayBtn", 1f);
         }
         Complete();
-        Tap("/Canvas/starView(Clone)/content/homeBtn");
+        Tap("/Canvas/starView(Clone)/content/homeBtn", 1f);
         RunUntil(() => Object.FindObjectOfType<RateUS>() != null);
         Host.Run(1f);
-        Tap("/Canvas/list_rateUS(Clone)/content/btn_cancel");
+        Tap("/Canvas/list_rateUS(Clone)/content/btn_cancel", 1f);
         RunUntil(() => Host.SceneName == "MapPage");
     }
 
@@ -222,7 +216,7 @@ public class LevelFlowTests : GameTest
     public void StarViewNextOpensTheNextLevelFromTheMap()
     {
         Complete();
-        Tap("/Canvas/starView(Clone)/content/nextBtn");
+        Tap("/Canvas/starView(Clone)/content/nextBtn", 1f);
         RunUntil(() => Host.SceneName == "MapPage");
         Assert.Equal(3, typeof(MapUIController).GetField("M_GO_LEVEL", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null));
     }
@@ -231,15 +225,15 @@ public class LevelFlowTests : GameTest
     public void LeavingEarlyAfterYesShowsTheStarViewWithoutCompletingAndNoDoesNothing()
     {
         Host.Run(9f);
-        Tap("/Canvas/public_btn_list/btn_home");
+        Tap("/Canvas/public_btn_list/btn_home", 1f);
         Host.Run(1f);
-        Tap("/Canvas/ConfirmPopUp(Clone)/Content/btn_close");
+        Tap("/Canvas/ConfirmPopUp(Clone)/Content/btn_close", 1f);
         Host.Run(1f);
         Assert.Null(Object.FindObjectOfType<StarView>());
         ui.getTool("tool1").finishTool();
-        Tap("/Canvas/public_btn_list/btn_home");
+        Tap("/Canvas/public_btn_list/btn_home", 1f);
         Host.Run(1f);
-        Tap("/Canvas/ConfirmPopUp(Clone)/Content/btn_yes");
+        Tap("/Canvas/ConfirmPopUp(Clone)/Content/btn_yes", 1f);
         var view = Stars();
         Assert.Equal(new[] { true, false, false }, Shown(view));
         Assert.Equal(0, GameData.Instance.ToCompleteId);
@@ -249,13 +243,13 @@ public class LevelFlowTests : GameTest
     public void WithNoStarsOnlyTheDeadNoNextButtonShowsAndTapsDuringTheRevealAreIgnored()
     {
         Host.Run(9f);
-        Tap("/Canvas/public_btn_list/btn_home");
+        Tap("/Canvas/public_btn_list/btn_home", 1f);
         Host.Run(1f);
-        Tap("/Canvas/ConfirmPopUp(Clone)/Content/btn_yes");
+        Tap("/Canvas/ConfirmPopUp(Clone)/Content/btn_yes", 1f);
         RunUntil(() => Object.FindObjectOfType<StarView>() != null);
-        Tap("/Canvas/starView(Clone)/content/homeBtn");
+        Tap("/Canvas/starView(Clone)/content/homeBtn", 1f);
         Host.Run(3f);
-        Tap("/Canvas/starView(Clone)/content/noNextBtn");
+        Tap("/Canvas/starView(Clone)/content/noNextBtn", 1f);
         Host.Run(3f);
         Assert.Null(GameObject.Find("/Canvas/starView(Clone)/content/nextBtn"));
         Assert.NotNull(Object.FindObjectOfType<StarView>());

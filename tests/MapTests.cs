@@ -74,12 +74,6 @@ public class MapTests : GameTest
         ads.AddComponent<RewardAds>();
     }
 
-    static void Tap(GameObject go)
-    {
-        Host.Click(go);
-        Host.Run(0.5f);
-    }
-
     [Fact]
     public void EnteringShowsLocksFromTheSavesSeatsTheCharacterAndPopsTheButtons()
     {
