@@ -119,12 +119,14 @@ public class CheerLeadUI : UIController {
 		base.replay();
 
 		m_ballCreateCount = 3;
+		m_timer = 1f;
 		setCurrentScore(0);
 		teammate.gameObject.SetActive(true);
 		tapBegin.showTap();
 
-		// Assumes the end animation exists; replay is reached only after a landing created it.
-		Destroy(m_flyEndAnimation.gameObject);
+		// A star-view replay before any landing has no end animation to destroy.
+		if(m_flyEndAnimation != null)
+			Destroy(m_flyEndAnimation.gameObject);
 		m_flyEndAnimation = null;
 
 		replayController.gameObject.SetActive(false);
