@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -58,6 +59,32 @@ public abstract class GameTest : IDisposable
         go.AddComponent<RectTransform>();
         go.AddComponent<ViewEffect>();
         return go.AddComponent<T>();
+    }
+
+    /// <summary>The confirm pop-up prefab, its text at Content/txt.</summary>
+    protected static ConfirmPopUpController AddConfirm()
+    {
+        var confirm = Popup<ConfirmPopUpController>("ConfirmPopUp", "Content/btn_yes", "Content/btn_close", "Content/txt");
+        confirm.txtInfo = confirm.transform.Find("Content/txt").gameObject.AddComponent<Text>();
+        return confirm;
+    }
+
+    protected static void AddShop()
+    {
+        Popup<ShopController>("ShopPopUp", "Content/btn_close", "Content/btn_full", "Content/btn_tools",
+            "Content/btn_levels", "Content/btn_ads", "Content/btn_restore").transform.Find("Content").gameObject.AddComponent<ScaleEffect>();
+    }
+
+    /// <summary>The mini-shop prefab with the reward video view and the alert it may open.</summary>
+    protected static void AddMiniShop()
+    {
+        Popup<MiniShopController>("MiniShopPopUp", "Content/btn_close", "Content/btn_full", "Content/btn_mainShop",
+            "Content/btn_getFree", "Content/btn_tools", "Content/btn_levels");
+        var ads = Prefab("RewardAds");
+        ads.AddComponent<RectTransform>();
+        ads.AddComponent<RewardAds>();
+        var alert = Popup<AlertPopUp>("AlertPopUp", "Content/ButtonClose", "Content/txt");
+        alert.txtInfo = alert.transform.Find("Content/txt").gameObject.AddComponent<Text>();
     }
 
     /// <summary>Finds or makes the object at a relative path under parent.</summary>

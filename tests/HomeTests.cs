@@ -12,9 +12,8 @@ public class HomeTests : GameTest
     static HomeUIController Home(bool wait = true)
     {
         AddLoader();
-        var confirm = Popup<ConfirmPopUpController>("ConfirmPopUp", "Content/btn_yes", "Content/btn_close", "txtInfo");
-        confirm.txtInfo = confirm.transform.Find("txtInfo").gameObject.AddComponent<Text>();
-        Popup<ShopController>("ShopPopUp", "Content/btn_close", "Content/btn_full", "Content/btn_tools", "Content/btn_levels", "Content/btn_ads", "Content/btn_restore");
+        AddConfirm();
+        AddShop();
         Popup<RateUS>("list_rateUS", "content/btn_cancel", "content/btn_close", "content/btn_ok");
         foreach (var name in new[] { "btn_shop", "btn_rateus", "btn_privacy", "btn_reset" }) Scene("/Canvas/" + name);
         var page = Scene("/HomePage");

@@ -24,11 +24,11 @@ public class Level1Tests : GameTest
         book.skeletonAnimation = book.gameObject.AddComponent<SkeletonAnimation>();
         book.story1AtlasAsset = Atlas();
         book.story2AtlasAsset = Atlas();
-        Popup<ConfirmPopUpController>("ConfirmPopUp", "Content/btn_close", "Content/btn_yes").txtInfo = new GameObject("t").AddComponent<Text>();
+        AddConfirm();
         var stars = Popup<StarView>("starView", "content/replayBtn", "content/homeBtn", "content/nextBtn", "content/noNextBtn", "stars/1", "stars/2", "stars/3");
         stars.levelStars = stars.transform.Find("stars");
         stars.levelTxt = new GameObject("t").AddComponent<Text>();
-        Popup<MiniShopController>("MiniShopPopUp", "Content/btn_close", "Content/btn_full", "Content/btn_mainShop", "Content/btn_getFree", "Content/btn_tools", "Content/btn_levels");
+        AddMiniShop();
         Popup<LevelPhoto>("LevelPhoto", "content/closeBtn", "content/downLoadBtn").photoImage = new GameObject("p").AddComponent<Image>();
         Host.AddScene("Level1", () => Dress());
         Host.AddScene("Level1_Run", () => Pedals(false));

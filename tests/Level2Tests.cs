@@ -66,7 +66,7 @@ public class Level2Tests : GameTest
         Prefab("fingerTips").AddComponent<FingerTips>();
         Pasters();
         Eyebrows();
-        Popup<MiniShopController>("MiniShopPopUp", "Content/btn_close", "Content/btn_full", "Content/btn_mainShop", "Content/btn_getFree", "Content/btn_tools", "Content/btn_levels");
+        AddMiniShop();
         new GameObject("EventSystem").AddComponent<EventSystem>();
         Scene("/GameLayer");
         Scene("/Canvas/Indicators").AddComponent<Indicators>();
@@ -423,8 +423,7 @@ public class Level2Tests : GameTest
     public void QuitAfterOneToolGivesOneStarAndReplayRestoresTheSpa()
     {
         Stars();
-        var confirm = Popup<ConfirmPopUpController>("ConfirmPopUp", "Content/btn_close", "Content/btn_yes");
-        confirm.txtInfo = confirm.gameObject.AddComponent<Text>();
+        AddConfirm();
         var list = Scene("/Canvas/public_btn_list");
         Obj(list, "btn_sound").AddComponent<Toggle>();
         Obj(list, "btn_shop");

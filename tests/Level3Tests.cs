@@ -138,7 +138,7 @@ public class Level3Tests : GameTest
         }
         (lv.tool1, lv.tool2, lv.tool3) = (pencils[0], pencils[1], pencils[2]);
 
-        Popup<MiniShopController>("MiniShopPopUp", "Content/btn_close", "Content/btn_full", "Content/btn_mainShop", "Content/btn_getFree", "Content/btn_tools", "Content/btn_levels");
+        AddMiniShop();
         var photo = Popup<LevelPhoto>("LevelPhoto", "content/closeBtn", "content/downLoadBtn");
         photo.photoImage = Child(photo.gameObject, "photo").AddComponent<Image>();
         var stars = Popup<StarView>("starView", "content/replayBtn", "content/homeBtn", "content/nextBtn", "content/noNextBtn", "stars/1", "stars/2", "stars/3");

@@ -242,8 +242,7 @@ public class Level4Tests : GameTest
         Child(list, "btn_shop");
         Child(list, "btn_home");
         Child(list, "btn_photo");
-        var confirm = Popup<ConfirmPopUpController>("ConfirmPopUp", "Content/btn_close", "Content/btn_yes");
-        confirm.txtInfo = Child(confirm.gameObject, "Content/txt").AddComponent<Text>();
+        AddConfirm();
         Build();
         ui.publicBtnListController = list.AddComponent<PublicBtnListController>();
         list.SetActive(true);

@@ -31,8 +31,7 @@ public class Level5Tests : GameTest
         var star = Popup<StarView>("starView", "content/replayBtn", "content/homeBtn", "content/nextBtn", "content/noNextBtn", "content/stars/1", "content/stars/2", "content/stars/3", "content/title");
         star.levelStars = star.transform.Find("content/stars");
         star.levelTxt = star.transform.Find("content/title").gameObject.AddComponent<Text>();
-        var confirm = Popup<ConfirmPopUpController>("ConfirmPopUp", "Content/btn_close", "Content/btn_yes", "Content/info");
-        confirm.txtInfo = confirm.transform.Find("Content/info").gameObject.AddComponent<Text>();
+        AddConfirm();
     }
 
     /// <summary>The level scene: flyer (with her camera) under the floor, teammate, balls, record marker, UI.</summary>

@@ -35,8 +35,7 @@ public class LevelFlowTests : GameTest
         star.levelStars = star.transform.Find("content/stars");
         star.levelTxt = star.transform.Find("content/title").gameObject.AddComponent<Text>();
         Popup<RateUS>("list_rateUS", "content/btn_cancel", "content/btn_close", "content/btn_ok");
-        var confirm = Popup<ConfirmPopUpController>("ConfirmPopUp", "Content/btn_close", "Content/btn_yes", "Content/info");
-        confirm.txtInfo = confirm.transform.Find("Content/info").gameObject.AddComponent<Text>();
+        AddConfirm();
 
         var root = Scene("/Canvas/UI");
         root.SetActive(false);

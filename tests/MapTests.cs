@@ -16,10 +16,9 @@ public class MapTests : GameTest
         var card = Prefab("photoCard");
         card.AddComponent<Image>();
         card.AddComponent<PhotoCard>();
-        Popup<MiniShopController>("MiniShopPopUp", "Content/btn_close", "Content/btn_full", "Content/btn_mainShop", "Content/btn_getFree", "Content/btn_tools", "Content/btn_levels");
-        Popup<ShopController>("ShopPopUp", "Content/btn_close", "Content/btn_full", "Content/btn_tools", "Content/btn_levels", "Content/btn_ads", "Content/btn_restore");
-        var confirm = Popup<ConfirmPopUpController>("ConfirmPopUp", "Content/btn_close", "Content/btn_yes", "Content/txt");
-        confirm.txtInfo = confirm.transform.Find("Content/txt").gameObject.AddComponent<Text>();
+        AddMiniShop();
+        AddShop();
+        AddConfirm();
         Scene("/Canvas/Photo");
         Scene("/Canvas/Story");
         var list = Scene("/Canvas/public_btn_list");

@@ -46,8 +46,7 @@ public class PopupTests : GameTest
 
     static ConfirmPopUpController ShowConfirm(List<bool> answers)
     {
-        var prefab = Popup<ConfirmPopUpController>("ConfirmPopUp", "Content/btn_yes", "Content/btn_close", "Content/txt");
-        prefab.txtInfo = prefab.transform.Find("Content/txt").gameObject.AddComponent<Text>();
+        AddConfirm();
         Scene("/Canvas");
         var confirm = ConfirmPopUpController.CreateAlert();
         confirm.Show("Sure?", answers.Add);
@@ -74,7 +73,7 @@ public class PopupTests : GameTest
     [Fact]
     public void AlertShowsItsTextUnderTheCanvasAndCloses()
     {
-        ShopTests.AddMiniShop();
+        AddMiniShop();
         var canvas = Scene("/Canvas");
         var alert = AlertPopUp.CreateAlert();
         alert.Show("Hello");
@@ -157,7 +156,7 @@ public class PopupTests : GameTest
     [Fact]
     public void LockIconTapAndAFinishedVideoFreeTheToolForADay()
     {
-        ShopTests.AddMiniShop();
+        AddMiniShop();
         var icon = Lock("tool_1", MiniShopController.ShopType.Tools);
         int unlocked = 0;
         icon.UnlockedAction += i => unlocked++;
@@ -184,7 +183,7 @@ public class PopupTests : GameTest
     [Fact]
     public void LockIconsUnlockOnlyOnTheirMatchingPurchase()
     {
-        ShopTests.AddMiniShop();
+        AddMiniShop();
         var tool = Lock("tool_1", MiniShopController.ShopType.Tools);
         var level = Lock("level_1", MiniShopController.ShopType.Levels);
         Host.Step();

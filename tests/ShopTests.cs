@@ -33,23 +33,6 @@ public class ShopTests : GameTest
         Host.Run(seconds);
     }
 
-    internal static void AddShop()
-    {
-        Popup<ShopController>("ShopPopUp", "Content/btn_close", "Content/btn_full", "Content/btn_tools",
-            "Content/btn_levels", "Content/btn_ads", "Content/btn_restore").transform.Find("Content").gameObject.AddComponent<ScaleEffect>();
-    }
-
-    internal static void AddMiniShop()
-    {
-        Popup<MiniShopController>("MiniShopPopUp", "Content/btn_close", "Content/btn_full", "Content/btn_mainShop",
-            "Content/btn_getFree", "Content/btn_tools", "Content/btn_levels");
-        var ads = Prefab("RewardAds");
-        ads.AddComponent<RectTransform>();
-        ads.AddComponent<RewardAds>();
-        var alert = Popup<AlertPopUp>("AlertPopUp", "Content/ButtonClose", "Content/txt");
-        alert.txtInfo = alert.transform.Find("Content/txt").gameObject.AddComponent<Text>();
-    }
-
     static GameObject OpenShop()
     {
         AddShop();
