@@ -23,10 +23,8 @@ namespace Spine {
 		internal float nextEnd;
 		internal bool complete;
 
-		public int TrackIndex { get { return trackIndex; } }
 		public Animation Animation { get { return animation; } }
 		public bool Loop { get { return loop; } }
-		public float TrackTime { get { return trackTime; } }
 	}
 
 	/// <summary>
