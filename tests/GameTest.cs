@@ -1,4 +1,5 @@
 using System;
+using Spine.Unity;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -85,6 +86,28 @@ public abstract class GameTest : IDisposable
         ads.AddComponent<RewardAds>();
         var alert = Popup<AlertPopUp>("AlertPopUp", "Content/ButtonClose", "Content/txt");
         alert.txtInfo = alert.transform.Find("Content/txt").gameObject.AddComponent<Text>();
+    }
+
+    /// <summary>The intro book prefab of a level, its story pages on blank atlases.</summary>
+    protected static LevelBook AddBook()
+    {
+        var book = Popup<LevelBook>("book");
+        book.skeletonAnimation = book.gameObject.AddComponent<SkeletonAnimation>();
+        book.story1AtlasAsset = new AtlasAsset { name = "s1", materials = new[] { Resources.Load<Material>("s1") } };
+        book.story2AtlasAsset = new AtlasAsset { name = "s2", materials = new[] { Resources.Load<Material>("s2") } };
+        return book;
+    }
+
+    /// <summary>The level photo and star view prefabs that a finished or left level shows.</summary>
+    protected static (LevelPhoto photo, StarView star) AddEndViews()
+    {
+        var photo = Popup<LevelPhoto>("LevelPhoto", "content/closeBtn", "content/downLoadBtn", "content/photo");
+        photo.photoImage = photo.transform.Find("content/photo").gameObject.AddComponent<Image>();
+        var star = Popup<StarView>("starView", "content/replayBtn", "content/homeBtn", "content/nextBtn", "content/noNextBtn",
+            "content/stars/1", "content/stars/2", "content/stars/3", "content/title");
+        star.levelStars = star.transform.Find("content/stars");
+        star.levelTxt = star.transform.Find("content/title").gameObject.AddComponent<Text>();
+        return (photo, star);
     }
 
     /// <summary>Finds or makes the object at a relative path under parent.</summary>

@@ -20,16 +20,10 @@ public class Level1Tests : GameTest
         Prefab("dressCharacter/NPCschool");
         Prefab("dressCharacter/NPCsports");
         Prefab("dressCharacter/NPCsportsAfter").AddComponent<SkeletonAnimation>().AnimationName = "1";
-        var book = Popup<LevelBook>("book");
-        book.skeletonAnimation = book.gameObject.AddComponent<SkeletonAnimation>();
-        book.story1AtlasAsset = Atlas();
-        book.story2AtlasAsset = Atlas();
+        AddBook();
         AddConfirm();
-        var stars = Popup<StarView>("starView", "content/replayBtn", "content/homeBtn", "content/nextBtn", "content/noNextBtn", "stars/1", "stars/2", "stars/3");
-        stars.levelStars = stars.transform.Find("stars");
-        stars.levelTxt = new GameObject("t").AddComponent<Text>();
+        AddEndViews();
         AddMiniShop();
-        Popup<LevelPhoto>("LevelPhoto", "content/closeBtn", "content/downLoadBtn").photoImage = new GameObject("p").AddComponent<Image>();
         Host.AddScene("Level1", () => Dress());
         Host.AddScene("Level1_Run", () => Pedals(false));
         Host.AddScene("Level1_Bicycle", () => Pedals(true));
@@ -398,7 +392,7 @@ public class Level1Tests : GameTest
 
     static ActionIconDown InZone() => Find("/Canvas/jumpMenu").GetComponentsInChildren<ActionIconDown>().FirstOrDefault(a => a.ActionCorrect());
 
-    static int Stars() => Kids(Find("/Canvas/starView(Clone)/stars")).Count(t => t.gameObject.activeSelf);
+    static int Stars() => Kids(Find("/Canvas/starView(Clone)/content/stars")).Count(t => t.gameObject.activeSelf);
 
     static string Worn(TrainingDressUI ui) => ui.dressCharacter.characterSit.GetChild(0).name;
 
@@ -416,13 +410,6 @@ public class Level1Tests : GameTest
 
     static bool Playing(string clip) =>
         Object.FindObjectOfType<AudioManager>().GetComponents<AudioSource>().Any(s => s.isPlaying && clip.EndsWith("/" + s.clip.name));
-
-    static AtlasAsset Atlas()
-    {
-        var atlas = new AtlasAsset();
-        atlas.materials = new[] { new Material((Shader)null) };
-        return atlas;
-    }
 
     static PublicBtnListController Stage()
     {

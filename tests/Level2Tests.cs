@@ -59,10 +59,7 @@ public class Level2Tests : GameTest
     void Build()
     {
         GameData.Instance.CurrentLevelId = 2;
-        var book = Popup<LevelBook>("book");
-        book.skeletonAnimation = book.gameObject.AddComponent<SkeletonAnimation>();
-        book.story1AtlasAsset = new AtlasAsset { materials = new[] { Resources.Load<Material>("s1") } };
-        book.story2AtlasAsset = new AtlasAsset { materials = new[] { Resources.Load<Material>("s2") } };
+        AddBook();
         Prefab("fingerTips").AddComponent<FingerTips>();
         Pasters();
         Eyebrows();
@@ -389,12 +386,7 @@ public class Level2Tests : GameTest
 
     StarView Stars()
     {
-        var photo = Popup<LevelPhoto>("LevelPhoto", "content/closeBtn", "content/downLoadBtn");
-        photo.photoImage = Child(photo.gameObject, "photo").AddComponent<Image>();
-        var star = Popup<StarView>("starView", "content/replayBtn", "content/homeBtn", "content/nextBtn", "content/noNextBtn", "stars/1", "stars/2", "stars/3");
-        star.levelStars = star.transform.Find("stars");
-        star.levelTxt = star.gameObject.AddComponent<Text>();
-        return star;
+        return AddEndViews().star;
     }
 
     static int Shown(StarView view)

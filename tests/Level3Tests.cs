@@ -105,12 +105,7 @@ public class Level3Tests : GameTest
 
     static void BuildPrefabs()
     {
-        var book = Prefab("book");
-        book.AddComponent<ViewEffect>();
-        var levelBook = book.AddComponent<LevelBook>();
-        levelBook.skeletonAnimation = book.AddComponent<SkeletonAnimation>();
-        levelBook.story1AtlasAsset = new AtlasAsset { materials = new[] { new Material((Shader)null) } };
-        levelBook.story2AtlasAsset = new AtlasAsset { materials = new[] { new Material((Shader)null) } };
+        AddBook();
         foreach (var (path, item) in new[] { ("secondTools/Glasses", "lens"), ("secondTools/EyeShadows", "shadow"), ("secondTools/EyeLashes", "lash") })
         {
             var tray = Prefab(path, "done");
@@ -139,11 +134,7 @@ public class Level3Tests : GameTest
         (lv.tool1, lv.tool2, lv.tool3) = (pencils[0], pencils[1], pencils[2]);
 
         AddMiniShop();
-        var photo = Popup<LevelPhoto>("LevelPhoto", "content/closeBtn", "content/downLoadBtn");
-        photo.photoImage = Child(photo.gameObject, "photo").AddComponent<Image>();
-        var stars = Popup<StarView>("starView", "content/replayBtn", "content/homeBtn", "content/nextBtn", "content/noNextBtn", "stars/1", "stars/2", "stars/3");
-        stars.levelStars = stars.transform.Find("stars");
-        stars.levelTxt = Child(stars.gameObject, "title").AddComponent<Text>();
+        AddEndViews();
     }
 
     /// <summary>Builds the scene and plays until the book has closed and the tray has popped.</summary>

@@ -30,11 +30,6 @@ public class Level4Tests : GameTest
         return Array.Exists(AudioManager.Instance.GetComponents<AudioSource>(), s => s.isPlaying && s.clip == Resources.Load<AudioClip>(path));
     }
 
-    static AtlasAsset Atlas()
-    {
-        return new AtlasAsset { materials = new[] { Resources.Load<Material>("story") } };
-    }
-
     /// <summary>The level 4 scene: shelf of 8 goods, the bag, the girl, the heart bar and 6 dress tools.</summary>
     void Build()
     {
@@ -42,16 +37,9 @@ public class Level4Tests : GameTest
         new GameObject("EventSystem").AddComponent<EventSystem>();
         Scene("/Canvas");
         Scene("/GameLayer");
-        var book = Popup<LevelBook>("book");
-        book.skeletonAnimation = book.gameObject.AddComponent<SkeletonAnimation>();
-        book.story1AtlasAsset = Atlas();
-        book.story2AtlasAsset = Atlas();
+        AddBook();
         Prefab("fingerTips").AddComponent<FingerTips>();
-        var photo = Popup<LevelPhoto>("LevelPhoto", "content/closeBtn", "content/downLoadBtn");
-        photo.photoImage = Child(photo.gameObject, "content/photo").AddComponent<Image>();
-        var stars = Popup<StarView>("starView", "content/replayBtn", "content/homeBtn", "content/nextBtn", "content/noNextBtn", "stars/1", "stars/2", "stars/3");
-        stars.levelStars = stars.transform.Find("stars");
-        stars.levelTxt = Child(stars.gameObject, "content/txt").AddComponent<Text>();
+        AddEndViews();
 
         var root = new GameObject("Level4");
         root.SetActive(false);

@@ -20,17 +20,8 @@ public class Level5Tests : GameTest
         GameData.Instance.ToCompleteId = 0;
         AddLoader();
         new GameObject("EventSystem").AddComponent<EventSystem>();
-        var book = Prefab("book");
-        var levelBook = book.AddComponent<LevelBook>();
-        book.AddComponent<ViewEffect>();
-        levelBook.skeletonAnimation = book.AddComponent<SkeletonAnimation>();
-        levelBook.story1AtlasAsset = new AtlasAsset { name = "s1", materials = new[] { Resources.Load<Material>("m1") } };
-        levelBook.story2AtlasAsset = new AtlasAsset { name = "s2", materials = new[] { Resources.Load<Material>("m2") } };
-        var photo = Popup<LevelPhoto>("LevelPhoto", "content/closeBtn", "content/downLoadBtn", "content/photo");
-        photo.photoImage = photo.transform.Find("content/photo").gameObject.AddComponent<Image>();
-        var star = Popup<StarView>("starView", "content/replayBtn", "content/homeBtn", "content/nextBtn", "content/noNextBtn", "content/stars/1", "content/stars/2", "content/stars/3", "content/title");
-        star.levelStars = star.transform.Find("content/stars");
-        star.levelTxt = star.transform.Find("content/title").gameObject.AddComponent<Text>();
+        AddBook();
+        AddEndViews();
         AddConfirm();
     }
 

@@ -20,20 +20,11 @@ public class LevelFlowTests : GameTest
         AddLoader();
         events = new GameObject("EventSystem").AddComponent<EventSystem>();
         Scene("/GameLayer");
-        var book = Prefab("book", "close");
-        var levelBook = book.AddComponent<LevelBook>();
-        book.AddComponent<ViewEffect>();
-        levelBook.skeletonAnimation = book.AddComponent<SkeletonAnimation>();
-        levelBook.story1AtlasAsset = new AtlasAsset { name = "s1", materials = new[] { Resources.Load<Material>("m1") } };
-        levelBook.story2AtlasAsset = new AtlasAsset { name = "s2", materials = new[] { Resources.Load<Material>("m2") } };
-        var close = book.transform.Find("close").gameObject;
+        var levelBook = AddBook();
+        var close = Child(levelBook.gameObject, "close");
         close.AddComponent<BoxCollider2D>();
         close.AddComponent<BookCloseBtn>().levelBook = levelBook;
-        var photo = Popup<LevelPhoto>("LevelPhoto", "content/closeBtn", "content/downLoadBtn", "content/photo");
-        photo.photoImage = photo.transform.Find("content/photo").gameObject.AddComponent<Image>();
-        var star = Popup<StarView>("starView", "content/replayBtn", "content/homeBtn", "content/nextBtn", "content/noNextBtn", "content/stars/1", "content/stars/2", "content/stars/3", "content/title");
-        star.levelStars = star.transform.Find("content/stars");
-        star.levelTxt = star.transform.Find("content/title").gameObject.AddComponent<Text>();
+        AddEndViews();
         Popup<RateUS>("list_rateUS", "content/btn_cancel", "content/btn_close", "content/btn_ok");
         AddConfirm();
 
