@@ -20,6 +20,10 @@ public abstract class GameTest : IDisposable
         camera.transform.position = new Vector3(0, 0, -10);
         GameObject.DontDestroyOnLoad(camera);
         PluginManager.netAvailable = true;
+        // The game's static completion count and the GameData singleton outlive a scene; each
+        // test starts from a fresh game.
+        typeof(UIController).GetField("LevelFinishCount", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 0);
+        GameData.Instance.ToCompleteId = 0;
         LoadSaves();
     }
 

@@ -14,7 +14,6 @@ public class Level1Tests : GameTest
     {
         TrainingDressUI.Reset();
         GameData.Instance.CurrentLevelId = 1;
-        GameData.Instance.ToCompleteId = 0;
         AddLoader();
         Prefab("fingerTips").AddComponent<FingerTips>();
         Prefab("dressCharacter/NPCschool");

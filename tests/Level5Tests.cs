@@ -15,9 +15,7 @@ public class Level5Tests : GameTest
 
     public Level5Tests()
     {
-        typeof(UIController).GetField("LevelFinishCount", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 0);
         GameData.Instance.CurrentLevelId = 5;
-        GameData.Instance.ToCompleteId = 0;
         AddLoader();
         new GameObject("EventSystem").AddComponent<EventSystem>();
         AddBook();

@@ -13,10 +13,7 @@ public class LevelFlowTests : GameTest
 
     public LevelFlowTests()
     {
-        // The completion count is static and outlives a scene; each test starts from a fresh game.
-        typeof(UIController).GetField("LevelFinishCount", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 0);
         GameData.Instance.CurrentLevelId = 2;
-        GameData.Instance.ToCompleteId = 0;
         AddLoader();
         events = new GameObject("EventSystem").AddComponent<EventSystem>();
         Scene("/GameLayer");
