@@ -185,14 +185,16 @@ public class Level3Tests : GameTest
         Host.Run(1f);
     }
 
-    static int Painted(RenderTexturePainter painter)
+    static Color[] Pixels(RenderTexturePainter painter)
     {
         var rt = painter.renderTexture;
         RenderTexture.active = rt;
         var read = new Texture2D(rt.width, rt.height);
         read.ReadPixels(new Rect(0, 0, rt.width, rt.height), 0, 0);
-        return read.GetPixels().Count(c => c.a > 0);
+        return read.GetPixels();
     }
+
+    static int Painted(RenderTexturePainter painter) => Pixels(painter).Count(c => c.a > 0);
 
     /// <summary>Plays all five tools, closes the photo and waits for the stars.</summary>
     StarView PlayAll()
@@ -279,7 +281,9 @@ public class Level3Tests : GameTest
         var drawing = brush.drawContent;
         var big = drawing.bigHeartPainter;
         Host.Drag(big.gameObject, Scr(big), Scr(big) + new Vector2(40, 0), 8);
-        Assert.True(Painted(big) > 0);
+        var strongest = Pixels(big).OrderBy(c => c.a).Last();
+        Assert.True(strongest.a > 0.99f);
+        Assert.Equal((1f, 0f, 0f), (strongest.r, strongest.g, strongest.b));
         Host.Click(Find(brush, "brushTool4"));
         Host.Run(1.6f);
         Host.Click(Find(brush, "brush_gem_2"));
