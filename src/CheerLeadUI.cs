@@ -120,6 +120,10 @@ public class CheerLeadUI : UIController {
 
 		m_ballCreateCount = 3;
 		m_timer = 1f;
+		m_flytHeight = 0;
+		// The last landing's end timers and voices must not carry into the new round.
+		CancelInvoke();
+		stopVoices();
 		setCurrentScore(0);
 		teammate.gameObject.SetActive(true);
 		tapBegin.showTap();

@@ -292,6 +292,29 @@ public class Level5Tests : GameTest
         Assert.Equal(0, GameData.Instance.ToCompleteId);
     }
 
+    [Theory]
+    [InlineData(1f)]
+    [InlineData(0.5f)]
+    public void AReplayDuringTheEndAnimationDropsTheLastFlightsTimersVoicesAndHeight(float mass)
+    {
+        Build(mass: mass);
+        Fly();
+        var end = GameObject.Find("/GameLayer/Floor").transform;
+        RunUntil(() => end.childCount > 1 && end.GetChild(1).GetComponent<SkeletonAnimation>().timeScale == 1f, 3f);
+        Tap("/Canvas/public_btn_list/btn_home");
+        Tap("/Canvas/ConfirmPopUp(Clone)/Content/btn_yes");
+        Stars();
+        Tap("/Canvas/starView(Clone)/content/replayBtn");
+        Assert.True(ui.tapBegin.gameObject.activeSelf);
+        Host.Run(16f);
+        Assert.False(ui.replayController.gameObject.activeSelf || Playing("CheerLead/hannah41"));
+        Assert.Equal(0, GameData.Instance.ToCompleteId);
+        Assert.Null(Object.FindObjectOfType<LevelPhoto>());
+        Tap("/Canvas/public_btn_list/btn_home");
+        Tap("/Canvas/ConfirmPopUp(Clone)/Content/btn_yes");
+        Assert.Equal(0, Shown(Stars()));
+    }
+
     /// <summary>Sizes of the ball waves spawned until she lands.</summary>
     int[] Waves()
     {
