@@ -5,12 +5,14 @@ using Xunit;
 public class DeviceTests : GameTest
 {
     [Fact]
-    public void ProductIdsAreGooglePlaysWhenTheDeviceNamesNoStore()
+    public void ProductIdsAreAmazonsWhenTheDeviceNamesAmazonAndGooglePlaysOtherwise()
     {
         Assert.Equal(AppConfigs.PlatFormType.Unity_GOOGLEPLAY, AppConfigs.getPlatformCode());
         Assert.Equal(
             new[] { AppConfigs.Iapid_Full_GOOGLEPLAY, AppConfigs.Iapid_Tools_GOOGLEPLAY, AppConfigs.Iapid_Levels_GOOGLEPLAY, AppConfigs.Iapid_Ads_GOOGLEPLAY },
             new[] { AppConfigs.Iapid_Full, AppConfigs.Iapid_Tools, AppConfigs.Iapid_Levels, AppConfigs.Iapid_Ads });
+        Host.IapPlatformCode = 33;
+        Assert.Equal(AppConfigs.Iapid_Full_AMAZON, AppConfigs.Iapid_Full);
     }
 
     [Theory]

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using Spine.Unity;
 using UnityEngine;
@@ -152,12 +153,23 @@ public class LevelFlowTests : GameTest
     }
 
     [Fact]
-    public void SavingThePhotoClosesItToTheStarView()
+    public void OnAndroidSavingThePhotoWritesItToTheAlbumAndClosesToTheStarView()
     {
+        Host.Platform = RuntimePlatform.Android;
+        var picture = Path.Combine(Application.streamingAssetsPath, "Map", "phone_2.png");
+        Directory.CreateDirectory(Path.GetDirectoryName(picture));
+        File.WriteAllBytes(picture, new Texture2D(48, 32).EncodeToPNG());
+        var album = Path.Combine(Application.persistentDataPath, "Album");
+        var before = Directory.Exists(album) ? Directory.GetFiles(album) : new string[0];
         FinishAll();
         RunUntil(() => Object.FindObjectOfType<LevelPhoto>() != null);
         Host.Run(1f);
+        File.Delete(picture);
         Tap("/Canvas/LevelPhoto(Clone)/content/downLoadBtn", 1f);
+        var saved = Assert.Single(Directory.GetFiles(album).Except(before));
+        var png = new WWW(saved).texture;
+        File.Delete(saved);
+        Assert.Equal((48, 32), (png.width, png.height));
         Assert.Null(Object.FindObjectOfType<LevelPhoto>());
         Assert.NotNull(Stars());
     }

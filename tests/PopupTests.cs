@@ -199,8 +199,8 @@ public class PopupTests : GameTest
         Assert.False(Locked("level_1", MiniShopController.ShopType.Levels));
     }
 
-    [Fact]
-    public void PhotoButtonCapturesFlashesShowsAndSavesTheScreenToTheAlbum()
+    /// <summary>The screenshot pop-up prefab; returns the public button list that opens it.</summary>
+    static GameObject AddScreenShot()
     {
         var prefab = Prefab("ScreenShotPopUp", "Content/Button", "pic", "mask");
         prefab.AddComponent<RectTransform>();
@@ -209,8 +209,13 @@ public class PopupTests : GameTest
         shot.pic.rectTransform.sizeDelta = new Vector2(300, 300);
         shot.mask = prefab.transform.Find("mask").gameObject.AddComponent<Image>();
         shot.mask.gameObject.SetActive(false);
-        var list = PublicButtons().transform.parent.gameObject;
+        return PublicButtons().transform.parent.gameObject;
+    }
 
+    [Fact]
+    public void PhotoButtonCapturesFlashesShowsAndSavesTheScreenToTheAlbum()
+    {
+        var list = AddScreenShot();
         ShopTests.Tap(list, "btn_photo", 0.45f);
         var popup = Object.FindObjectOfType<ScreenShotPopUP>();
         Assert.Equal(Vector3.zero, popup.transform.localScale);
@@ -228,5 +233,16 @@ public class PopupTests : GameTest
 
         ShopTests.Tap(popup.gameObject, "Content/Button");
         Assert.True(popup == null);
+    }
+
+    [Fact]
+    public void OnAndroidARefusedPhotoPermissionShowsTheFailureAlertAndSavesNothing()
+    {
+        Host.Platform = RuntimePlatform.Android;
+        PluginManager.Instance.TestPermissionRefused = true;
+        ShopTests.Tap(AddScreenShot(), "btn_photo", 1.5f);
+        Assert.NotNull(Object.FindObjectOfType<ScreenShotPopUP>());
+        Assert.StartsWith("Fail to save.", PluginManager.Instance.internalSDk.lastAlert);
+        Assert.Null(PluginManager.Instance.sharePlugin.lastSavedPath);
     }
 }

@@ -69,6 +69,9 @@ public class PluginManager
     /// <summary>Test switch: the store answers paid to purchases.</summary>
     public bool TestPurchasePaid;
 
+    /// <summary>Test switch: the player refuses the photo-library permission.</summary>
+    public bool TestPermissionRefused;
+
     /// <summary>The store account: ids bought paid land here; Restore answers with these. A test may add ids.</summary>
     public readonly List<string> TestOwnedIds = new List<string>();
 
@@ -224,12 +227,12 @@ public class PluginManager
 
     // ---- Device ----
 
-    /// <summary>Photo-library permission: always answered yes through OnPermissionAction.</summary>
+    /// <summary>Photo-library permission: the player's answer (yes unless TestPermissionRefused) goes to OnPermissionAction.</summary>
     public void RequestPermission()
     {
         if (OnPermissionAction != null)
         {
-            OnPermissionAction(true);
+            OnPermissionAction(!TestPermissionRefused);
         }
     }
 
@@ -270,6 +273,7 @@ public class PluginManager
         isIap = false;
         TestAdReady = false;
         TestPurchasePaid = false;
+        TestPermissionRefused = false;
         TestOwnedIds.Clear();
         m_rewardAdShowing = false;
         m_storeAnswer = null;
@@ -309,7 +313,6 @@ public class PluginManager
     public class SharePlugin
     {
         private readonly PluginManager m_manager;
-        private int m_count;
 
         /// <summary>Full path of the last image written (null after Host.Reset()).</summary>
         public string lastSavedPath { get; private set; }
@@ -325,21 +328,8 @@ public class PluginManager
             bool saved;
             try
             {
-                string folder = Path.Combine(Application.persistentDataPath, albumName);
-                Directory.CreateDirectory(folder);
-                string path;
-                do
-                {
-                    m_count++;
-                    path = Path.Combine(folder, "IMG_" + m_count.ToString("D4") + ".png");
-                } while (File.Exists(path));
-                using (FileStream stream = new FileStream(path, FileMode.CreateNew))
-                {
-                    stream.Write(bytes, 0, length);
-                }
-                lastSavedPath = path;
+                lastSavedPath = Host.SaveToAlbum(albumName, bytes, length);
                 saved = true;
-                Debug.Log("[Album] saved " + path);
             }
             catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
             {

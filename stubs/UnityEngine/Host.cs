@@ -1,7 +1,8 @@
-// Stand-in for the Unity engine: the host side (frame loop, lifecycle messages, coroutines, Invoke, Destroy, scenes, Reset).
+// Stand-in for the Unity engine: the host side (frame loop, lifecycle messages, coroutines, Invoke, Destroy, scenes, device settings, album, Reset).
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
 using UnityEngine.SceneManagement;
 
@@ -19,6 +20,11 @@ namespace UnityEngine
 
         public static bool Quitting;
         public static string SceneName;
+
+        // Device settings a run may change (Reset restores them): what Application.platform
+        // reports, and the Java store bridge's platformCode (32 Google Play, 33 Amazon).
+        public static RuntimePlatform Platform = RuntimePlatform.LinuxPlayer;
+        public static int IapPlatformCode;
 
         static List<GameObject> s_roots = new List<GameObject>();
         static List<Component> s_components = new List<Component>();
@@ -118,12 +124,30 @@ namespace UnityEngine
             Time.s_timeScale = 1f;
             Time.s_inFixedUpdate = false;
             Quitting = false;
+            Platform = RuntimePlatform.LinuxPlayer;
+            IapPlatformCode = 0;
             PlayerPrefs.ResetMemory();
             if (Resetting != null) Resetting();
             ResetMore();
         }
 
         // ---------- contract helpers ----------
+
+        // The album of the device stand-ins: writes the first length bytes as a new IMG_nnnn.png in
+        // the named folder under Application.persistentDataPath and returns its path.
+        internal static string SaveToAlbum(string album, byte[] bytes, int length)
+        {
+            string folder = Path.Combine(Application.persistentDataPath, album);
+            Directory.CreateDirectory(folder);
+            for (int n = 1; ; n++)
+            {
+                string path = Path.Combine(folder, "IMG_" + n.ToString("D4") + ".png");
+                if (File.Exists(path)) continue;
+                using (FileStream stream = new FileStream(path, FileMode.CreateNew)) stream.Write(bytes, 0, length);
+                Debug.Log("[Album] saved " + path);
+                return path;
+            }
+        }
 
         // Calls the named method on every active and enabled MonoBehaviour of go.
         internal static void Send(GameObject go, string method, params object[] args)

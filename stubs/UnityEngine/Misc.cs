@@ -50,7 +50,7 @@ namespace UnityEngine
     {
         static string s_persistent;
 
-        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+        public static RuntimePlatform platform { get { return Host.Platform; } }
 
         // A fixed folder under the user's home (or the temp folder), the same for every process.
         public static string persistentDataPath
@@ -136,15 +136,27 @@ namespace UnityEngine
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
     }
 
-    // No Java here: statics read as the type's default and calls do nothing.
+    // No Java here but the two device classes the game calls: plugins.IapManager's static
+    // platformCode reads Host.IapPlatformCode, and plugins.ScreenShot.saveImage(bytes, length)
+    // writes the PNG to the "Album" folder under Application.persistentDataPath. Other statics
+    // read as the type's default and other calls do nothing.
     public class AndroidJavaObject : IDisposable
     {
         internal string className;
 
         public AndroidJavaObject(string className, params object[] args) { this.className = className; }
 
-        public FieldType GetStatic<FieldType>(string fieldName) { return default(FieldType); }
-        public void CallStatic(string methodName, params object[] args) { }
+        public FieldType GetStatic<FieldType>(string fieldName)
+        {
+            if (className == "plugins.IapManager" && fieldName == "platformCode" && Host.IapPlatformCode is FieldType code) return code;
+            return default(FieldType);
+        }
+
+        public void CallStatic(string methodName, params object[] args)
+        {
+            if (className == "plugins.ScreenShot" && methodName == "saveImage") Host.SaveToAlbum("Album", (byte[])args[0], (int)args[1]);
+        }
+
         public void Dispose() { }
     }
 
