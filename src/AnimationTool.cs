@@ -34,7 +34,7 @@ public class AnimationTool : StayTool {
 		showAnimation (colliderPos);
 
 		// Moves the tool so its trigger point sits on the collider position.
-		Vector3 mov = colliderPos - m_drag.triggerPos.position;
+		Vector3 mov = colliderPos - (m_drag.triggerPos != null ? m_drag.triggerPos : m_drag.dragTarget).position;
 		transform.position = new Vector3 (transform.position.x + mov.x, transform.position.y + mov.y, transform.position.z);
 
 		// Taken after the move, so the snap target is the position the tool was aligned to.

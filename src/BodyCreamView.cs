@@ -88,6 +88,7 @@ public class BodyCreamView : PopView {
 	public void hideHandTips(){
 		// The hint hand is put back to a fixed x before hiding, because showHandTips moves it 30
 		// units from wherever it sits and would drift after each show.
+		handTips.DOKill ();
 		handTips.localPosition = new Vector3 (-10f, handTips.localPosition.y,handTips.localPosition.z);
 		handTips.gameObject.SetActive (false);
 	}

@@ -43,7 +43,9 @@ public class DressCharacter : MonoBehaviour
 	/// </summary>
 	public void hideCharacter(){
 		if (m_character != null) {
-			m_originalPos = m_character.localPosition;
+			if (m_showCharacter) {
+				m_originalPos = m_character.localPosition;
+			}
 			Vector2 middle = Native2dScreenUtil.GetScreenMiddleRight ();
 			Vector3 hidePos = new Vector3 (middle.x + 2, m_character.position.y, m_character.position.z);
 			m_character.position = hidePos;
@@ -54,6 +56,7 @@ public class DressCharacter : MonoBehaviour
 	public void popCharacter(){
 		// Does nothing unless hideCharacter ran first.
 		if (!m_showCharacter) {
+			m_showCharacter = true;
 			m_character.DOLocalMove (m_originalPos,0.5f).OnComplete (()=>{
 				if(OnPopCharacter != null){
 					OnPopCharacter.Invoke();		
@@ -93,6 +96,7 @@ public class DressCharacter : MonoBehaviour
 		GameObject character = UnityEngine.Object.Instantiate (Resources.Load (path) as GameObject);
 		character.transform.SetParent (characterSit, false);
 		m_character = character.transform;
+		m_clothsType = type;
 
 		// After the one-shot clip "1" ends, the after-sports outfit loops clip "2".
 		if (type == ClothsType.SportSuitAfter) {

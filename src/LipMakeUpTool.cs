@@ -103,14 +103,13 @@ public class LipMakeUpTool : CollisionTriggerTool
         {
             if (col.enabled)
             {
-                checkPoint(col, m_drag.triggerPos.position);
+                checkPoint(col, (m_drag.triggerPos != null ? m_drag.triggerPos : m_drag.dragTarget).position);
                 break;
             }
         }
 
-        if (hoverObjs.Length > 0) {
-            // Called on every hover with targets, so a new looping sound id replaces the previous
-            // one.
+        if (hoverObjs.Length > 0 && string.IsNullOrEmpty(m_lipSoundId)) {
+            // One looping sound at a time; hovering out or ending the drag stops it.
             m_lipSoundId = AudioManager.Instance.PlayMusic("Makeup/lip_use", 1f, true, false);
         }
     }

@@ -49,7 +49,6 @@ public class MaskTool : CollisionTriggerTool
     protected override void OnDragToolBegin(UGUIDrag drag, PointerEventData eventData)
     {
         base.OnDragToolBegin(drag, eventData);
-        m_IsChecking = false;
         skeleton.gameObject.SetActive(true);
         skeleton.reset();
     }

@@ -18,9 +18,15 @@ public class NeedleTool : CollisionTriggerTool
     protected override void Start()
     {
         base.Start();
-        // Total counts every collider, not only NeedClear ones, so success needs as many pops as
-        // there are colliders.
-        m_totalCount = colliders.Length;
+        // Total counts the NeedClear pustules only, the ones the needle can pop.
+        foreach (Collider2D col in colliders)
+        {
+            Pustule pustule = col.transform.GetComponent<Pustule>();
+            if (pustule != null && pustule.pustuleType == Pustule.PustuleType.NeedClear)
+            {
+                m_totalCount++;
+            }
+        }
     }
 
     protected override void OnToolHover(Collider2D[] hoverObjs)

@@ -55,6 +55,7 @@ public class Pustule : MonoBehaviour {
 	//消失
 	public void disAppear(){
 		m_pustuleType = PustuleType.DisAppear;
+		transform.DOKill ();
 		// Only scales to zero; the object stays active.
 		transform.DOScale (Vector3.zero,1f);
 	}

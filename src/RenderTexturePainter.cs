@@ -686,7 +686,7 @@ public class RenderTexturePainter : MonoBehaviour
                 }
                 else
                 {
-                    m_pixels[i] = over(new Color(line.r, line.g, line.b, pen.a), d);
+                    m_pixels[i] = over(new Color(line.r, line.g, line.b, line.a * pen.a), d);
                 }
             }
         }

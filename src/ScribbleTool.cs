@@ -34,8 +34,7 @@ public class ScribbleTool : BaseTool
             // The canvas is disposed after the fade, so the next drag has to initialise it again.
             painterCanvas.Dispose();
         }
-
-        
+        m_fadeCoroutine = null;
     }
 
     public override void ResetStatus()
@@ -49,6 +48,13 @@ public class ScribbleTool : BaseTool
     protected override void OnDragToolBegin(UGUIDrag drag, UnityEngine.EventSystems.PointerEventData eventData)
     {
         base.OnDragToolBegin(drag, eventData);
+        if (m_fadeCoroutine != null)
+        {
+            // A reset still fading: its drawing goes now, so the new drag paints on a fresh canvas.
+            StopCoroutine(m_fadeCoroutine);
+            m_fadeCoroutine = null;
+            painterCanvas.Dispose();
+        }
         if (sourceTex == null)
         {
             // sourceTex is cached after the first lookup, so a later change to sourceTexPath is

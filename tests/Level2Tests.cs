@@ -88,6 +88,7 @@ public class Level2Tests : GameTest
             pimples[i] = Box<Pustule>(p, 0.5f, 0.5f);
             pimples[i].brokenSprite = Resources.Load<Sprite>("broken");
         }
+        Obj(pus, "cheek", 4, 2).AddComponent<BoxCollider2D>();
         var brows = Obj(root, "brows");
         browL = Obj(brows, "girl_eyebrow_left", -2.5f, 0.5f);
         browR = Obj(brows, "girl_eyebrow_right", -1.5f, 0.5f);

@@ -126,7 +126,8 @@ public class Level3Tests : GameTest
         for (int i = 0; i < 3; i++)
         {
             var go = At(lipView, "lipTool" + (i + 1), -4, 2 - 2 * i);
-            go.AddComponent<UGUIDrag>().triggerPos = go.transform;
+            // the third pencil has no tip: its drag tests at the pencil itself
+            go.AddComponent<UGUIDrag>().triggerPos = i < 2 ? go.transform : null;
             pencils[i] = go.AddComponent<LipMakeUpTool>();
             pencils[i].painterCanvas = canvas;
             pencils[i].collidersContainer = zone.transform;
@@ -251,6 +252,7 @@ public class Level3Tests : GameTest
         var view = Object.FindObjectOfType<LipglossView>();
         Paint(view, "lipTool1");
         Assert.True(Painted(view.tool1.painterCanvas) > 0);
+        Assert.DoesNotContain(AudioManager.Instance.GetComponents<AudioSource>(), s => s.isPlaying && s.clip == Resources.Load<AudioClip>("Makeup/lip_use"));
         Paint(view, "lipTool2");
         Paint(view, "lipTool3");
         RunUntil(() => view == null);

@@ -111,10 +111,15 @@ public class ToolTests : GameTest, IDisposable
         Host.Drag(tool.gameObject, S(tool.transform.position), S(Vector3.zero), 20);
         Assert.False(mask.activeSelf);
         Assert.Empty(done);
+        // found again by a second drag before keepTime is out: still one finish
+        Host.Run(0.5f);
+        Host.Drag(tool.gameObject, S(tool.transform.position), S(Vector3.zero), 10);
         Host.Run(1f);
         Assert.Equal(new[] { "tool1" }, done);
         Assert.True(Playing("Sounds/found"));
         Assert.Equal(new Vector3(-2, 0, 0), tool.transform.position);
+        Host.Run(1f);
+        Assert.Single(done);
     }
 
     [Fact]
