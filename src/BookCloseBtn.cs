@@ -41,12 +41,10 @@ public class BookCloseBtn : MonoBehaviour {
         });
 
         Sequence closeSequence1 = DOTween.Sequence();
-        // The Y targets are based on the original X scale, so a non-uniform button ends up with Y
-        // equal to X.
-        closeSequence1.Append(this.transform.DOScaleY(m_originalScale.x * 1.25f, 0.1f));
-        closeSequence1.Append(this.transform.DOScaleY(m_originalScale.x * 0.7f, 0.1f));
-        closeSequence1.Append(this.transform.DOScaleY(m_originalScale.x * 1.1f, 0.1f));
-        closeSequence1.Append(this.transform.DOScaleY(m_originalScale.x * 1.0f, 0.05f));
+        closeSequence1.Append(this.transform.DOScaleY(m_originalScale.y * 1.25f, 0.1f));
+        closeSequence1.Append(this.transform.DOScaleY(m_originalScale.y * 0.7f, 0.1f));
+        closeSequence1.Append(this.transform.DOScaleY(m_originalScale.y * 1.1f, 0.1f));
+        closeSequence1.Append(this.transform.DOScaleY(m_originalScale.y * 1.0f, 0.05f));
         closeSequence1.Play();
     }
 }

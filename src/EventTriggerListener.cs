@@ -77,7 +77,7 @@ public class EventTriggerListener : MonoBehaviour, IPointerDownHandler, IEventSy
 
 
                 Sequence s2 = DOTween.Sequence();
-                s2.Append(transform.DOScaleY(m_originalScale.x * 1.25f, 0.1f)).Append(transform.DOScaleY(m_originalScale.x * 0.7f, 0.1f)).Append(transform.DOScaleY(m_originalScale.x * 1.1f, 0.1f)).Append(transform.DOScaleY(m_originalScale.x * 1f, 0.05f)).Play();
+                s2.Append(transform.DOScaleY(m_originalScale.y * 1.25f, 0.1f)).Append(transform.DOScaleY(m_originalScale.y * 0.7f, 0.1f)).Append(transform.DOScaleY(m_originalScale.y * 1.1f, 0.1f)).Append(transform.DOScaleY(m_originalScale.y * 1f, 0.05f)).Play();
             }
             else
             {

@@ -83,7 +83,7 @@ public class JoyStick : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndDrag
 
     public void OnEndDrag(PointerEventData eventData)
     {
-        if (!enabled || !m_canDrag || !m_isDown)
+        if (!enabled || !m_isDown)
             return;
 
         m_isDown = false;

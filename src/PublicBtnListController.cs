@@ -73,8 +73,8 @@ public class PublicBtnListController : MonoBehaviour
 
     private void clickSound()
     {
-        // Reads the toggle before it flips, so this is the state after the tap: true means sound
-        // on.
+        // OnDown comes after the press bounce, when the tap has flipped the toggle (on means muted),
+        // so this is the state after the tap: true means sound on.
         bool isOn = !m_soundBtn.GetComponent<Toggle>().isOn;
         // A pending mute from an earlier tap is cancelled so fast taps leave only the latest
         // choice.

@@ -12,6 +12,8 @@ public class ReplayController : MonoBehaviour
     /// </summary>
     public event Action OnClickReplay;
 
+    private Sequence m_pulse;
+
 	// Use this for initialization
 	void Start ()
 	{
@@ -55,12 +57,17 @@ public class ReplayController : MonoBehaviour
         transform.DOLocalMoveY(0, 0.5f).OnComplete(() =>
         {
 
-            Sequence seq = DOTween.Sequence();
+            // The last showing's pulse is killed, so pulses do not pile up.
+            if (m_pulse != null)
+            {
+                m_pulse.Kill();
+            }
+            Sequence seq = m_pulse = DOTween.Sequence();
             Tweener tw1 = transform.DOScale(Vector3.one * 1.1f, 0.3f);
             Tweener tw2 = transform.DOScale(Vector3.one, 0.3f);
             seq.Append(tw1);
             seq.Append(tw2);
-            // The pulse loops with no end and is not killed when the button hides.
+            // The pulse loops with no end, until the next showing.
             seq.SetLoops(-1);
 
         });

@@ -97,6 +97,7 @@ public class RewardAds : MonoBehaviour
         PluginManager.Instance.OnAdsRewardHandler += OnAdsRewardHandler;
         PluginManager.Instance.OnAdsShowHandler += OnAdsShow;
         PluginManager.Instance.OnAdsRemoveHandler += OnAdsRemove;
+        PluginManager.Instance.OnAdsFailedHandler += OnAdsFailedHandler;
     }
 
 
@@ -108,6 +109,7 @@ public class RewardAds : MonoBehaviour
         PluginManager.Instance.OnAdsRewardHandler -= OnAdsRewardHandler;
         PluginManager.Instance.OnAdsShowHandler -= OnAdsShow;
         PluginManager.Instance.OnAdsRemoveHandler -= OnAdsRemove;
+        PluginManager.Instance.OnAdsFailedHandler -= OnAdsFailedHandler;
     }
 
     /// <summary>

@@ -17,7 +17,7 @@ public class SoundBtnController : MonoBehaviour {
     // Use this for initialization
     void Start () {
 
-        // The handler runs on pointer down, before the Toggle flips on click.
+        // The handler runs after the press bounce, once the Toggle has flipped on click.
         EventTriggerListener.Get(gameObject).OnDown += (go, eventData) => { clickSound(); };
 
         //默认值

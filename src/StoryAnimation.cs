@@ -93,6 +93,13 @@ public class StoryAnimation : MonoBehaviour
             m_storySoundId = string.Empty;
         }
 
+        if (m_storyCoroutine != null)
+        {
+            // Stops the automatic turn or end, so the page does not turn or end twice.
+            StopCoroutine(m_storyCoroutine);
+            m_storyCoroutine = null;
+        }
+
         if (m_storyIndex == storyCount)
         {
             if (OnPlayEnd != null)
@@ -102,12 +109,6 @@ public class StoryAnimation : MonoBehaviour
         }
         else
         {
-            if (m_storyCoroutine != null)
-            {
-                // Stops the automatic turn so the page does not turn twice.
-                StopCoroutine(m_storyCoroutine);
-                m_storyCoroutine = null;
-            }
             playStroy();
 
         }
@@ -149,6 +150,8 @@ public class StoryAnimation : MonoBehaviour
         yield return new WaitForSeconds(StorySoundTimes[index - 1] + 0.5f);
 
         if(index == storyCount){
+            // The end has come, so a later tap does not end the story again.
+            m_playEnbale = false;
             if (OnPlayEnd != null)
             {
                 OnPlayEnd();

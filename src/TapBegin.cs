@@ -15,6 +15,7 @@ public class TapBegin : MonoBehaviour {
         gameObject.SetActive(true);
 		// Old tweens are killed first so repeated calls do not stack scale loops.
 		content.DOKill();
+		content.localScale = Vector3.one;
         // -1 loops forever, pulsing between full size and 0.8.
         content.DOScale(Vector3.one * 0.8f, 0.5f).SetLoops(-1, LoopType.Yoyo);
     }

@@ -16,6 +16,8 @@ public class ToolTips : MonoBehaviour
 				DOWN
 		}
 
+		private Sequence m_moveSequence;
+
 		void Start ()
 		{
 
@@ -122,11 +124,14 @@ public class ToolTips : MonoBehaviour
 			
 				}
 
-				// Rotate adds to the current rotation, so calling this again on the same arrow
-				// stacks the angles.
-				transform.Rotate (angle);
+				// Sets the rotation, so calling this again on the same arrow does not stack the angles.
+				transform.eulerAngles = angle;
 
-				Sequence mySequence = DOTween.Sequence ();					  
+				// A new target's move replaces the last one on this arrow.
+				if (m_moveSequence != null) {
+						m_moveSequence.Kill ();
+				}
+				Sequence mySequence = m_moveSequence = DOTween.Sequence ();					  
 				mySequence.Append (transform.DOMove (rPos, moveTime));
 				mySequence.Append (transform.DOMove (pos, moveTime));
 		

@@ -168,7 +168,7 @@ public class UIEffect : Effect
         }
         else
         {
-            effectTarget.DOMove(m_targetPos, tweenTime).OnComplete(delegate
+            effectTarget.DOMove(m_targetPos, tweenTime).SetEase(easeShow).OnComplete(delegate
             {
                 showEnd();
             });

@@ -23,8 +23,8 @@ public class UIMask : MonoBehaviour {
         Messenger.RemoveListener<bool>(EVENT_MASK_UI, onMask);
     }
 
-	// Use this for initialization
-	void Start () {
+	// Use this for initialization; Awake runs before OnEnable, so a request always finds the image.
+	void Awake () {
         image = GetComponent<Image>();
         // Starts unmasked so touches pass through until showUIMask(true) is sent.
         onMask(false);

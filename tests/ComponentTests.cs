@@ -135,6 +135,26 @@ public class ComponentTests : GameTest
         Assert.Equal(JoyStick.STJoystickEnum.DEFAULT, turns[turns.Count - 1]);
         Host.Run(0.3f);
         Assert.Equal(Vector3.zero, go.transform.position);
+
+        // stopped by code mid-drag: the drag still ends, the knob goes home and the next drag works
+        stick.OnDirectionChange += d => stick.canDrag = false;
+        Host.Drag(go, S(Vector3.zero), S(new Vector3(3f, 0.1f, 0)), 10);
+        Host.Run(0.3f);
+        Assert.Equal(Vector3.zero, go.transform.position);
+        Assert.True(go.GetComponent<Image>().raycastTarget);
+    }
+
+    [Fact]
+    public void UIEffectShowsWithItsShowEase()
+    {
+        var effect = new GameObject("effect").AddComponent<UIEffect>();
+        effect.autoShow = false;
+        effect.appearDirection = UIEffect.AppearDirection.Left;
+        effect.easeShow = DG.Tweening.Ease.Linear;
+        Host.Step();
+        effect.show();
+        Host.Run(0.25f);
+        Assert.Equal(-0.5f, effect.transform.position.x, 1);
     }
 
     [Fact]

@@ -46,6 +46,22 @@ public class DeviceTests : GameTest
         Assert.Equal(1f, AudioManager.Instance.volume);
     }
 
+    [Fact]
+    public void RewardViewClosesAndResumesWhenTheCrossAdFails()
+    {
+        PluginManager.Instance.TestAdReady = true;
+        var ads = new GameObject("RewardAds").AddComponent<RewardAds>();
+        AdType? failed = null;
+        ads.OnFailed += t => failed = t;
+        Host.Step();
+        PluginManager.Instance.TestShowAd(AdType.CrossAds);
+        PluginManager.Instance.TestFailAd(AdType.CrossAds);
+        Host.Step();
+        Assert.Equal(AdType.CrossAds, failed);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Null(Object.FindObjectOfType<RewardAds>());
+    }
+
     [Theory]
     [InlineData("Level1", "comb2.0_noncore_sports")]
     [InlineData("Level2", "comb2.0_core_facial")]

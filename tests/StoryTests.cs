@@ -48,7 +48,12 @@ public class StoryTests : GameTest
         Assert.InRange(Time.time, 6.4f, 6.6f);
         RunUntil(() => Narrating("hannah07"), 60f);
         Assert.InRange(Time.time, 39.9f, 40.1f);
+        int ends = 0;
+        story.OnPlayEnd += () => ends++;
+        Host.Run(6f);
+        Host.Click(story.nextStoryBtn);
         RunUntil(() => Host.SceneName == "MapPage");
+        Assert.Equal(1, ends);
         Assert.InRange(Time.time, 49.9f, 50.2f);
     }
 
@@ -68,6 +73,8 @@ public class StoryTests : GameTest
     public void TapOnTheLastPageAsItsTimerEndsLoadsTheMapOnce()
     {
         var story = BuildStory();
+        int ends = 0;
+        story.OnPlayEnd += () => ends++;
         for (int page = 3; page <= 7; page++)
         {
             RunUntil(() => Narrating("hannah0" + page));
@@ -77,6 +84,7 @@ public class StoryTests : GameTest
         RunUntil(() => Host.SceneName == "MapPage");
         Host.Run(6f);
         Assert.Equal(1, m_mapLoads);
+        Assert.Equal(1, ends);
         Assert.Equal(EventHelper.ScreenName_Map, ModuleManager.Instance.LastModule);
     }
 }

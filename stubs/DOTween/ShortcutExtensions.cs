@@ -162,6 +162,13 @@ namespace DG.Tweening
             return t;
         }
 
+        // Stops the tween where it is, or at its end when complete is true.
+        public static void Kill(this Tween t, bool complete = false)
+        {
+            if (complete) t.Finish();
+            TweenManager.Kill(t);
+        }
+
         public static YieldInstruction WaitForCompletion(this Tween t)
         {
             return new WaitForTween(t);

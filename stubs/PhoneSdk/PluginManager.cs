@@ -56,6 +56,7 @@ public class PluginManager
     public event Action<AdType> OnAdsShowHandler;
     public event Action<AdType> OnAdsRemoveHandler;
     public event Action<string, int, bool> OnAdsRewardHandler;
+    public event Action<AdType> OnAdsFailedHandler;
     public event Action OnImageSaveSuccessed;
     public event Action OnImageSaveFailed;
     public event Action OnShareDidSuccessed;
@@ -148,6 +149,15 @@ public class PluginManager
         if (OnAdsRemoveHandler != null)
         {
             OnAdsRemoveHandler(adType);
+        }
+    }
+
+    /// <summary>Test call: an ad of that type fails to load or play (raises OnAdsFailedHandler).</summary>
+    public void TestFailAd(AdType adType)
+    {
+        if (OnAdsFailedHandler != null)
+        {
+            OnAdsFailedHandler(adType);
         }
     }
 
@@ -263,6 +273,7 @@ public class PluginManager
     {
         OnAdsShowHandler = null;
         OnAdsRemoveHandler = null;
+        OnAdsFailedHandler = null;
         OnAdsRewardHandler = null;
         OnImageSaveSuccessed = null;
         OnImageSaveFailed = null;
