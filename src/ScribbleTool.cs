@@ -12,6 +12,7 @@ public class ScribbleTool : BaseTool
     public string sourceTexPath;
     public float penScale = 1;
     private Coroutine m_fadeCoroutine;
+    private bool m_fading;
 
     protected override void Start()
     {
@@ -23,6 +24,7 @@ public class ScribbleTool : BaseTool
     {
         if(painterCanvas.isInited)
         {
+            m_fading = true;
             // The loop also adds 1 to i inside the body, so it runs 50 times and alpha falls from
             // 1.0 to 0.02 in steps of 0.02, one step per frame.
             for (int i = 0; i < 100; i++)
@@ -33,8 +35,10 @@ public class ScribbleTool : BaseTool
             }
             // The canvas is disposed after the fade, so the next drag has to initialise it again.
             painterCanvas.Dispose();
+            m_fading = false;
         }
-        m_fadeCoroutine = null;
+
+        
     }
 
     public override void ResetStatus()
@@ -48,11 +52,11 @@ public class ScribbleTool : BaseTool
     protected override void OnDragToolBegin(UGUIDrag drag, UnityEngine.EventSystems.PointerEventData eventData)
     {
         base.OnDragToolBegin(drag, eventData);
-        if (m_fadeCoroutine != null)
+        if (m_fading)
         {
             // A reset still fading: its drawing goes now, so the new drag paints on a fresh canvas.
             StopCoroutine(m_fadeCoroutine);
-            m_fadeCoroutine = null;
+            m_fading = false;
             painterCanvas.Dispose();
         }
         if (sourceTex == null)
