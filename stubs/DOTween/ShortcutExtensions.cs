@@ -162,10 +162,9 @@ namespace DG.Tweening
             return t;
         }
 
-        // Stops the tween where it is, or at its end when complete is true.
-        public static void Kill(this Tween t, bool complete = false)
+        // Stops the tween where it is.
+        public static void Kill(this Tween t)
         {
-            if (complete) t.Finish();
             TweenManager.Kill(t);
         }
 
