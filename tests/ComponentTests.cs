@@ -8,7 +8,7 @@ using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>The components no screen of the code names (jobs.md Q), each placed as a scene or prefab would.</summary>
+/// <summary>The components no screen of the code names, each placed as a scene or prefab would.</summary>
 public class ComponentTests : GameTest
 {
     /// <summary>A level object that loads its pet, as a CharacterController subclass would.</summary>

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 119 to 133: the store, ads and analytics not already taken by the shop, home and pop-up tests.</summary>
+/// <summary>The store, ads and analytics not already taken by the shop, home and pop-up tests.</summary>
 public class DeviceTests : GameTest
 {
     [Fact]

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Xunit;
 using static TrainingDressUI;
 
-// Level 1: the dress room and its run, bicycle and jump exercises (jobs 55 to 75).
+// Level 1: the dress room and its run, bicycle and jump exercises.
 public class Level1Tests : GameTest
 {
     public Level1Tests()

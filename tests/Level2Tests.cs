@@ -4,7 +4,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Level2 (spa, SpaUI): jobs 76 to 84 of jobs.md section K.</summary>
+/// <summary>Level2 (spa, SpaUI).</summary>
 public class Level2Tests : GameTest
 {
     SpaUI spa;

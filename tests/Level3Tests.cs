@@ -5,7 +5,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Level3 (makeup): jobs 85 to 93 played as a player would, then the rules they rest on.</summary>
+/// <summary>Level3 (makeup) played as a player would, then the rules they rest on.</summary>
 public class Level3Tests : GameTest
 {
     MakeUpUI ui;
@@ -217,7 +217,7 @@ public class Level3Tests : GameTest
     }
 
     [Fact]
-    public void Job85_AfterTheBookTheTrayPopsWithTool5LockedToTheLevelShop()
+    public void AfterTheBookTheTrayPopsWithTool5LockedToTheLevelShop()
     {
         Open();
         Assert.True(EventSystem.current.enabled);
@@ -230,7 +230,7 @@ public class Level3Tests : GameTest
     }
 
     [Fact]
-    public void Job86_GlassOnAnEyeOpensTheLensTrayEachEyeTakesTheLensAndDoneFinishesTool1()
+    public void GlassOnAnEyeOpensTheLensTrayEachEyeTakesTheLensAndDoneFinishesTool1()
     {
         Open();
         Rub("tool1");
@@ -244,7 +244,7 @@ public class Level3Tests : GameTest
     }
 
     [Fact]
-    public void Job87_RubbedLipsOpenTheLipViewWhosePencilsPaintTheLipsAndFinishTool2()
+    public void RubbedLipsOpenTheLipViewWhosePencilsPaintTheLipsAndFinishTool2()
     {
         Open();
         Rub("tool2");
@@ -264,7 +264,7 @@ public class Level3Tests : GameTest
     [Theory]
     [InlineData("tool3", "shadow1", "eyeshadow")]
     [InlineData("tool4", "lash1", "eyelash")]
-    public void Job88And89_ShadowAndLashTraysSetEachSideAndDoneFinishesTheTool(string tool, string item, string slot)
+    public void ShadowAndLashTraysSetEachSideAndDoneFinishesTheTool(string tool, string item, string slot)
     {
         Open();
         UnlockManager.instance.isToolsUnlocked = true;
@@ -274,7 +274,7 @@ public class Level3Tests : GameTest
     }
 
     [Fact]
-    public void Job90_FaceBrushPaintsTheHeartPutsOnGemsAndPaillettesAndOkFinishesTool5()
+    public void FaceBrushPaintsTheHeartPutsOnGemsAndPaillettesAndOkFinishesTool5()
     {
         Open(levelsBought: true);
         Rub("tool5");
@@ -301,7 +301,7 @@ public class Level3Tests : GameTest
     }
 
     [Fact]
-    public void Job91_TheLockedLensDoesNothingUntilTheToolPackIsBoughtFromItsLock()
+    public void TheLockedLensDoesNothingUntilTheToolPackIsBoughtFromItsLock()
     {
         Open();
         Rub("tool1");
@@ -318,7 +318,7 @@ public class Level3Tests : GameTest
     }
 
     [Fact]
-    public void Job92_FinishingAllFiveToolsCompletesTheLevelWithThreeStars()
+    public void FinishingAllFiveToolsCompletesTheLevelWithThreeStars()
     {
         var stars = PlayAll();
         Assert.Equal(3, GameData.Instance.ToCompleteId);
@@ -327,7 +327,7 @@ public class Level3Tests : GameTest
     }
 
     [Fact]
-    public void Job93_ReplayBaresTheFaceRemovesTheDrawingAndTheToolsWorkAgain()
+    public void ReplayBaresTheFaceRemovesTheDrawingAndTheToolsWorkAgain()
     {
         var stars = PlayAll();
         Host.Click(Find(stars, "replayBtn"));

@@ -5,7 +5,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Level 4, shopping (jobs.md M), played through the book, the shelf, the bag and the girl.</summary>
+/// <summary>Level 4, shopping, played through the book, the shelf, the bag and the girl.</summary>
 public class Level4Tests : GameTest
 {
     ShoppingUI ui;

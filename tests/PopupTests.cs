@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>Jobs 37 to 44: rate-us, confirm and alert pop-ups, sound toggles, lock icons and photos.</summary>
+/// <summary>Rate-us, confirm and alert pop-ups, sound toggles, lock icons and photos.</summary>
 public class PopupTests : GameTest
 {
     static GameObject ShowRateUs(Action callBack)

@@ -3,7 +3,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 109 to 118: the saved state of GameData and UnlockManager.</summary>
+/// <summary>The saved state of GameData and UnlockManager.</summary>
 public class SaveTests : GameTest
 {
     static string Key(string name)

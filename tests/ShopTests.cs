@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 27 to 36 and 45: the shop, the mini-shop and unlock by video.</summary>
+/// <summary>The shop, the mini-shop and unlock by video.</summary>
 public class ShopTests : GameTest
 {
     internal const string OfflineText = "Please check your internet & try again later.";

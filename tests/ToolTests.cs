@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The generic tools no level controller names (jobs.md Q), each dragged onto its target as a
+/// The generic tools no level controller names, each dragged onto its target as a
 /// player would.
 /// </summary>
 public class ToolTests : GameTest, IDisposable
