@@ -23,7 +23,7 @@ public class BlockLayer : MonoBehaviour
         BlockLayer unit = Resources.Load<BlockLayer>("BlockLayer");
         // The new layer registers itself in Start, so Remove called in the same frame finds
         // nothing.
-        BlockLayer newUnit = (BlockLayer)GameObject.Instantiate(unit);
+        BlockLayer newUnit = GameObject.Instantiate(unit);
     }
 
 

@@ -43,7 +43,7 @@ public class CharacterSkeleton : MonoBehaviour
 
     void showSkeletonColor()
     {
-        SpriteRenderer sprite = ((Component)this.transform).GetComponent<SpriteRenderer>();
+        SpriteRenderer sprite = this.transform.GetComponent<SpriteRenderer>();
         if (m_originalColor)
         {
             sprite.color = new Color(0.886f, 0.886f, 0.886f, 1f);

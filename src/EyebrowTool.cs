@@ -74,7 +74,7 @@ public class EyebrowTool : RubTool {
 
 	void showScissorsView(Collider2D col){
 		if (eyebrowView == null) {
-			GameObject obj = Instantiate (Resources.Load<GameObject> ("popView/eyebrowView")) as GameObject;
+			GameObject obj = Instantiate (Resources.Load<GameObject> ("popView/eyebrowView"));
 			obj.transform.SetParent (GameObject.Find ("/GameLayer").transform, false);
 			eyebrowView = obj.transform.GetComponent<EyebrowView> ();
 			eyebrowView.openSoundPath = "Tools/hd_fx_sys_popup";

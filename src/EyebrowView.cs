@@ -69,7 +69,7 @@ public class EyebrowView : PopView {
 		Vector3 endPos = startPos + new Vector3(0,-0.2f,0);
 		// A falling hair copy spawns 0.2 below the point, turns to a random angle, drops 2 units
 		// in 0.5 s and is destroyed.
-		GameObject clone = Instantiate (eyebrowDown.gameObject,endPos,eyebrowDown.gameObject.transform.rotation) as GameObject;
+		GameObject clone = Instantiate (eyebrowDown.gameObject,endPos,eyebrowDown.gameObject.transform.rotation);
 		clone.gameObject.SetActive (true);
 		clone.transform.eulerAngles = new Vector3 (0, 0, Random.Range (0, 360));
 		clone.transform.DOMoveY (endPos.y - 2f,0.5f).OnComplete (()=>{

@@ -37,7 +37,7 @@ public class Indicators : MonoBehaviour
 			tip = tipsPrefab;
 		}
 		if (tip == null) return;
-		ToolTips tempTips = (ToolTips)ToolTips.Instantiate(tip);
+		ToolTips tempTips = ToolTips.Instantiate(tip);
 		tempTips.transform.SetParent(transform, false);
 		if (dire == ToolTips.Direction.DOWN)
 		{

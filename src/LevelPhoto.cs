@@ -23,7 +23,7 @@ public class LevelPhoto : SoundView {
 
     public static LevelPhoto ShowLevelPhoto(Transform parent)
     {
-        GameObject popView = (GameObject)Instantiate(Resources.Load<GameObject>("LevelPhoto"));
+        GameObject popView = Instantiate(Resources.Load<GameObject>("LevelPhoto"));
         popView.transform.SetParent(parent, false);
         return popView.transform.GetComponent<LevelPhoto>();
     }

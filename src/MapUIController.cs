@@ -278,7 +278,7 @@ public class MapUIController : ScreenShotUI
     }
 
     private void showPhotosPop(Vector3 pos){
-        GameObject popObj = (GameObject)GameObject.Instantiate(Resources.Load<GameObject>("PhotosPop"));
+        GameObject popObj = GameObject.Instantiate(Resources.Load<GameObject>("PhotosPop"));
         popObj.transform.SetParent(this.transform, false);
 
         PhotosPop pop = popObj.GetComponent<PhotosPop>();
@@ -365,7 +365,7 @@ public class MapUIController : ScreenShotUI
 
         selectLevel(levelInfo);
 
-        GameObject effect = (GameObject)GameObject.Instantiate(Resources.Load<GameObject>("5clickLevel"));
+        GameObject effect = GameObject.Instantiate(Resources.Load<GameObject>("5clickLevel"));
         effect.transform.SetParent(levelInfo.transform, false);
         effect.transform.position = levelInfo.transform.position;
     }

@@ -28,7 +28,7 @@ public class MiniShopController : PurchaseController
 
 	public static MiniShopController ShowMiniShop(Transform parent, ShopType shopType)
 	{
-		GameObject prefab = (GameObject)GameObject.Instantiate (Resources.Load<GameObject> ("MiniShopPopUp"));
+		GameObject prefab = GameObject.Instantiate (Resources.Load<GameObject> ("MiniShopPopUp"));
 		prefab.transform.SetParent (parent, false);
 		MiniShopController controller = prefab.transform.GetComponent<MiniShopController> ();
 		controller.shopType = shopType;
@@ -149,7 +149,7 @@ public class MiniShopController : PurchaseController
 		
 		RectTransform prefab = Resources.Load<RectTransform> ("RewardAds");
 		if (prefab) {
-			RectTransform rt = (RectTransform)Instantiate (prefab);
+			RectTransform rt = Instantiate (prefab);
 			var rewardAds = rt.GetComponent<RewardAds> ();
 			rewardAds.OnReward += getFreeSuccess;
 			rt.SetParent (GameObject.Find ("/Canvas").transform, false);

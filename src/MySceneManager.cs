@@ -63,7 +63,7 @@ public class MySceneManager : MonoBehaviour
     {
         // Listeners get this event before the loading object is created.
         Messenger.DispatchEvent(EVENT_REPLACE_SCENE);
-        GameObject loadingObj = Instantiate(Resources.Load<GameObject>("SceneLoading2")) as GameObject;
+        GameObject loadingObj = Instantiate(Resources.Load<GameObject>("SceneLoading2"));
         var loading = loadingObj.GetComponent<SceneLoading2>();
         loading.delay = 0.5f;
         loading.isAutoLoad = true;

@@ -24,7 +24,7 @@ public class PhotoCard : MonoBehaviour {
 	}
 
     public static PhotoCard createCard(){
-        GameObject obj = (GameObject)GameObject.Instantiate(Resources.Load<GameObject>("photoCard"));
+        GameObject obj = GameObject.Instantiate(Resources.Load<GameObject>("photoCard"));
         obj.transform.SetParent(GameObject.Find("/Canvas").transform, false);
         return obj.transform.GetComponent<PhotoCard>();
     }

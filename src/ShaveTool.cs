@@ -51,7 +51,7 @@ public class ShaveTool : StayTool
         {
             // The clone is a visual copy that falls 5 units over 2 s and is then destroyed; the
             // original collider stays in place.
-            GameObject clone = Instantiate(currentCollider.gameObject, (m_drag.triggerPos != null ? m_drag.triggerPos : m_drag.dragTarget).position, currentCollider.transform.rotation) as GameObject;
+            GameObject clone = Instantiate(currentCollider.gameObject, (m_drag.triggerPos != null ? m_drag.triggerPos : m_drag.dragTarget).position, currentCollider.transform.rotation);
             if (nostrilsSprite.Length > 0)
             {
                 SpriteRenderer sprRenderer = clone.GetComponent<SpriteRenderer>();

@@ -13,7 +13,7 @@ public class ShopController : PurchaseController
 	/// </summary>
 	public static void ShowShop(Transform parent)
 	{
-		GameObject prefab = (GameObject)GameObject.Instantiate (Resources.Load<GameObject> ("ShopPopUp"));
+		GameObject prefab = GameObject.Instantiate (Resources.Load<GameObject> ("ShopPopUp"));
 		prefab.transform.SetParent (parent, false);
 	}
 

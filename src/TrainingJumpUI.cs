@@ -127,7 +127,7 @@ public class TrainingJumpUI : TrainingUI {
                 break;
         }
 
-        GameObject go300 = (GameObject) Instantiate(Resources.Load<GameObject>("8star"));
+        GameObject go300 = Instantiate(Resources.Load<GameObject>("8star"));
         go300.transform.SetParent(GameObject.Find("/Canvas").transform, false);
         go300.transform.position = go.transform.position;
 

@@ -261,7 +261,7 @@ public class UIController : ScreenShotUI
     }
     protected void showToolParticles(Vector3 pos)
     {
-        GameObject effect = Instantiate(Resources.Load<GameObject>("1toolstar")) as GameObject;
+        GameObject effect = Instantiate(Resources.Load<GameObject>("1toolstar"));
         effect.transform.SetParent(GameObject.Find("/Canvas").transform, false);
         effect.transform.position = pos;
     }
@@ -314,7 +314,7 @@ public class UIController : ScreenShotUI
             // Records the level only if it is not yet complete, so replays do not reset progress.
             GameData.Instance.ToCompleteId = GameData.Instance.CurrentLevelId;
         }
-        GameObject finishEffect = Instantiate(Resources.Load<GameObject>("particles_finishlevel")) as GameObject;
+        GameObject finishEffect = Instantiate(Resources.Load<GameObject>("particles_finishlevel"));
         finishEffect.transform.SetParent(GameObject.Find("/Canvas").transform, false);
         // Renames the clone so replay can find and destroy it by path.
         finishEffect.name = "particles_finishlevel";
@@ -490,7 +490,7 @@ public class UIController : ScreenShotUI
 
     private void Unlocked(LockIcon lockIcon)
     {
-        GameObject particle = Instantiate(Resources.Load<GameObject>("particles_dress1")) as GameObject;
+        GameObject particle = Instantiate(Resources.Load<GameObject>("particles_dress1"));
         particle.transform.SetParent(GameObject.Find("/GameLayer").transform, false);
         particle.transform.position = lockIcon.transform.position;
     }
