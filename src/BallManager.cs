@@ -11,16 +11,16 @@ public class BallManager : MonoBehaviour {
     }
 
     public void createBall(float ballX, float ballY) {
-        Transform ball = ballPrefab;
+        Transform prefab = ballPrefab;
         // Range(0,5) returns 0..4, so 1 in 5 spawns is a star.
         if(Random.Range(0, 5) == 1) { //20%出现star
-            ball = starPrefab;
+            prefab = starPrefab;
         }
 
-        Transform Ball = Instantiate(ball);
+        Transform ball = Instantiate(prefab);
         // Balls are children of this transform so clearBalls can destroy them all.
-        Ball.SetParent(transform);
-        Ball.position = new Vector3(ballX, ballY, Ball.position.z);
+        ball.SetParent(transform);
+        ball.position = new Vector3(ballX, ballY, ball.position.z);
     }
 
     public void clearBalls() {

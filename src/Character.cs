@@ -123,9 +123,9 @@ public class Character : MonoBehaviour {
 	/// Unknown slot names are ignored.
 	/// </summary>
 	public void showSlot(string slotName, bool visible){
-		Slot slot1 = skeletonAnimation.skeleton.FindSlot (slotName);
-		if (slot1 != null){
-			slot1.Visible = visible;
+		Slot slot = skeletonAnimation.skeleton.FindSlot (slotName);
+		if (slot != null){
+			slot.Visible = visible;
 		}
 	}
 
@@ -171,8 +171,8 @@ public class Character : MonoBehaviour {
 		string slotName = CharacterConfigs.getSlotName (wearType, id);
 		string atlasAssetFile = CharacterConfigs.getAtlasAssetFile (wearType);
 		string filePath = CharacterConfigs.getWearPath (wearType, id);
-		Slot slot1 = skeletonAnimation.skeleton.FindSlot (slotName);
-		slot1.Visible = true;
+		Slot slot = skeletonAnimation.skeleton.FindSlot (slotName);
+		slot.Visible = true;
 		SpineUtil.changeAttachment (skeletonAnimation.skeleton, slotName, slotName, atlasAssetFile, filePath);
 		if(recordData)
 			GameData.setWear (wearType, id);

@@ -100,10 +100,10 @@ public class DressCharacter : MonoBehaviour
 
 		// After the one-shot clip "1" ends, the after-sports outfit loops clip "2".
 		if (type == ClothsType.SportSuitAfter) {
-			SkeletonAnimation m_skeletonAnimation = m_character.GetComponent<SkeletonAnimation>();
-			m_skeletonAnimation.state.Complete += delegate(TrackEntry trackEntry) {
+			SkeletonAnimation skeletonAnimation = m_character.GetComponent<SkeletonAnimation>();
+			skeletonAnimation.state.Complete += delegate(TrackEntry trackEntry) {
 				if (trackEntry.Animation.Name.Equals ("1")) {
-					m_skeletonAnimation.state.SetAnimation (0, "2", true);
+					skeletonAnimation.state.SetAnimation (0, "2", true);
 				}
 			};
 		}

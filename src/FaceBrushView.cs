@@ -89,10 +89,10 @@ public class FaceBrushView : PopView
         // Created only once; later calls reuse the same instance, so paint made earlier is kept.
         if (m_drawContent == null)
         {
-            Transform obj = Instantiate(drawContentProto);
-            obj.SetParent(drawContentProto.parent, false);
-            obj.name = "drawContent";
-            m_drawContent = obj.GetComponent<DrawContent>();
+            Transform drawContentTransform = Instantiate(drawContentProto);
+            drawContentTransform.SetParent(drawContentProto.parent, false);
+            drawContentTransform.name = "drawContent";
+            m_drawContent = drawContentTransform.GetComponent<DrawContent>();
 
             m_drawContent.bigHeartPainter.paintColorful = colors;
             m_drawContent.smallHeartPainter.paintColorful = colors;

@@ -137,9 +137,9 @@ public class HomeUIController : MonoBehaviour
 		this.m_clickEnable = false;
 		AudioManager.Instance.PlaySoundEffect("UI/button", 1f, 0f);
 		AudioManager.Instance.PlaySoundEffect("HomePage/hannah02", 1f, 0.1f);
-		GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(Resources.Load<GameObject>("particles_play_button"));
-		gameObject.transform.SetParent(GameObject.Find("/Canvas").transform, false);
-		gameObject.transform.position = go.transform.position;
+		GameObject particle = UnityEngine.Object.Instantiate<GameObject>(Resources.Load<GameObject>("particles_play_button"));
+		particle.transform.SetParent(GameObject.Find("/Canvas").transform, false);
+		particle.transform.position = go.transform.position;
 		MySceneManager.Instance.replaceSceneNoAds("StoryPage", true, 1.6f);
 	}
 

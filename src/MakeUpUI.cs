@@ -46,30 +46,30 @@ public class MakeUpUI : UIController
     {
         // Tool names here are "tool1", "tool3", "tool4", "tool5"; delayFinish below must use the
         // same names or finishTool never fires.
-        BaseTool tool2=getTool("tool1");
-        tool2.OnFinished+=(tool)=>{
+        BaseTool tool1=getTool("tool1");
+        tool1.OnFinished+=(tool)=>{
             showToolParticles(eyeZone.position);
         };
 
-        BaseTool tool4=getTool("tool3");
+        BaseTool tool3=getTool("tool3");
+        tool3.OnFinished+=(tool)=>{
+            showToolParticles(eyeZone.position);
+        };
+
+        BaseTool tool4=getTool("tool4");
         tool4.OnFinished+=(tool)=>{
             showToolParticles(eyeZone.position);
         };
 
-        BaseTool tool5=getTool("tool4");
+        BaseTool tool5=getTool("tool5");
         tool5.OnFinished+=(tool)=>{
-            showToolParticles(eyeZone.position);
-        };
-
-        BaseTool tool6=getTool("tool5");
-        tool6.OnFinished+=(tool)=>{
             showToolParticles(characterEffect.transform.position);
         };
 
         // Only the fifth main tool is locked, and it is locked to the level shop, not the tool
         // shop.
-        string toolLock6Id = getMainToolLockId(tool6);
-        lockTool(tool6, toolLock6Id, MiniShopController.ShopType.Levels);
+        string toolLock5Id = getMainToolLockId(tool5);
+        lockTool(tool5, toolLock5Id, MiniShopController.ShopType.Levels);
     }
 
     public override void StartGame()

@@ -28,9 +28,9 @@ public class MiniShopController : PurchaseController
 
 	public static MiniShopController ShowMiniShop(Transform parent, ShopType shopType)
 	{
-		GameObject prefab = GameObject.Instantiate (Resources.Load<GameObject> ("MiniShopPopUp"));
-		prefab.transform.SetParent (parent, false);
-		MiniShopController controller = prefab.transform.GetComponent<MiniShopController> ();
+		GameObject popUp = GameObject.Instantiate (Resources.Load<GameObject> ("MiniShopPopUp"));
+		popUp.transform.SetParent (parent, false);
+		MiniShopController controller = popUp.transform.GetComponent<MiniShopController> ();
 		controller.shopType = shopType;
 		return controller;
 	}

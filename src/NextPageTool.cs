@@ -31,9 +31,9 @@ public class NextPageTool : BaseTool
             seque.Play();
 
             // Needs a Resources prefab named "SceneLoading2" that has a SceneLoading2 component.
-            GameObject loadingPrefab = GameObject.Instantiate(Resources.Load<GameObject>("SceneLoading2"));
-            loadingPrefab.name = "[SceneLoading2]";
-            SceneLoading2 loading = loadingPrefab.GetComponent<SceneLoading2>();
+            GameObject loadingObj = GameObject.Instantiate(Resources.Load<GameObject>("SceneLoading2"));
+            loadingObj.name = "[SceneLoading2]";
+            SceneLoading2 loading = loadingObj.GetComponent<SceneLoading2>();
             // The 0.75 s delay is longer than the 0.55 s squash tween (0.2 + 0.2 + 0.15), so the
             // bounce finishes before loading.
             loading.delay = 0.75f;

@@ -84,11 +84,11 @@ public class PhotosPop : PopView
         {
 
             imageTrans.GetComponent<Image>().SetNativeSize();
-            float hh = imageTrans.GetComponent<RectTransform>().sizeDelta.y;
+            float imageHeight = imageTrans.GetComponent<RectTransform>().sizeDelta.y;
 
             // The parent grows by each image's native height, e.g. heights 300 and 400 give 700
             // after two loads.
-            imageParent.sizeDelta += new Vector2(0, hh);
+            imageParent.sizeDelta += new Vector2(0, imageHeight);
             imageParent.localPosition = pos;
 
             // The next load starts only from this callback, so a load that never completes halts

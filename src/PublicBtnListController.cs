@@ -113,11 +113,11 @@ public class PublicBtnListController : MonoBehaviour
     private void clickPhoto()
     {
         AudioManager.Instance.PlaySoundEffect("UI/camera4", 1, 0);
-        RectTransform loadScene = Resources.Load<RectTransform>("ScreenShotPopUp");
-        if (loadScene)
+        RectTransform prefab = Resources.Load<RectTransform>("ScreenShotPopUp");
+        if (prefab)
         {
-            Transform sys = Instantiate(loadScene);
-            sys.SetParent(GameObject.Find("/Canvas").transform,false);
+            Transform popUp = Instantiate(prefab);
+            popUp.SetParent(GameObject.Find("/Canvas").transform,false);
         }
     }
 

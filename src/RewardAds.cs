@@ -50,9 +50,9 @@ public class RewardAds : MonoBehaviour
 
        // When this returns false neither ad can play, so the view removes itself and no reward
        // fires.
-       bool showCrossAds = PluginManager.Instance.ShowRewardAdOrShowCrossIfRewardNotReady();
+       bool adShown = PluginManager.Instance.ShowRewardAdOrShowCrossIfRewardNotReady();
         //广播不能播放，移除RewardAds
-        if (!showCrossAds)
+        if (!adShown)
         {
             removeAdsView();
         }

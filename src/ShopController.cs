@@ -13,8 +13,8 @@ public class ShopController : PurchaseController
 	/// </summary>
 	public static void ShowShop(Transform parent)
 	{
-		GameObject prefab = GameObject.Instantiate (Resources.Load<GameObject> ("ShopPopUp"));
-		prefab.transform.SetParent (parent, false);
+		GameObject popUp = GameObject.Instantiate (Resources.Load<GameObject> ("ShopPopUp"));
+		popUp.transform.SetParent (parent, false);
 	}
 
 	// Use this for initialization

@@ -27,8 +27,8 @@ public class ShoppingUI : UIController {
 			tool.OnDragStart += OnDragStart;
 		}
 
-		CollisionReplaceTool[] m_replaceTools = toolsPlate.GetComponentsInChildren<CollisionReplaceTool>();
-		foreach(CollisionReplaceTool tool in m_replaceTools) {
+		CollisionReplaceTool[] replaceTools = toolsPlate.GetComponentsInChildren<CollisionReplaceTool>();
+		foreach(CollisionReplaceTool tool in replaceTools) {
 			tool.OnPastered += OnDress;
 			tool.OnDragStart += OnDragStart;
 		}

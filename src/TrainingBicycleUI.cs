@@ -96,8 +96,8 @@ public class TrainingBicycleUI : TrainingUI
 		{
 			this.levelDone();		
 		}
-		float p = runCharacter.runCount  * 1.0f / runCount;
-		heartBar.setPercent (p);
+		float heartPercent = runCharacter.runCount  * 1.0f / runCount;
+		heartBar.setPercent (heartPercent);
 	}
 
 	public override void levelDone(){

@@ -127,9 +127,9 @@ public class TrainingJumpUI : TrainingUI {
                 break;
         }
 
-        GameObject go300 = Instantiate(Resources.Load<GameObject>("8star"));
-        go300.transform.SetParent(GameObject.Find("/Canvas").transform, false);
-        go300.transform.position = go.transform.position;
+        GameObject starEffect = Instantiate(Resources.Load<GameObject>("8star"));
+        starEffect.transform.SetParent(GameObject.Find("/Canvas").transform, false);
+        starEffect.transform.position = go.transform.position;
 
         string[] clipNames = new string[] { "Training/hannah14", "Training/hannah15", "Training/great", "Training/perfect", "Training/amazing", "Training/good_job" };
         // The upper bound 6 matches the clip list length; adding a clip needs this raised.

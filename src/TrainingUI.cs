@@ -67,8 +67,8 @@ public class TrainingUI :UIController
         m_trainingEnable = false;
         AudioManager.Instance.PlaySoundEffect("UI/magicfinish", 1f, 1f);
 
-        var prefab = Instantiate(Resources.Load<GameObject>("particles_finishlevel"));
-        prefab.transform.SetParent(GameObject.Find("/Canvas").transform, false);
+        var finishEffect = Instantiate(Resources.Load<GameObject>("particles_finishlevel"));
+        finishEffect.transform.SetParent(GameObject.Find("/Canvas").transform, false);
 
         // The 2 s delay lets the finish particles and sound play before returning to the dress
         // room.

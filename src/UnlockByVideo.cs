@@ -119,16 +119,16 @@ public class UnlockByVideo : SoundView
         }
 
 
-        RectTransform loadScene = Resources.Load<RectTransform>("RewardAds");
-        if (loadScene)
+        RectTransform prefab = Resources.Load<RectTransform>("RewardAds");
+        if (prefab)
         {
-            Transform sys = Instantiate(loadScene);
-            RewardAds loading = sys.GetComponent<RewardAds>();
+            Transform adsView = Instantiate(prefab);
+            RewardAds rewardAds = adsView.GetComponent<RewardAds>();
             //绑定事件
-            loading.OnReward += OnReward;
+            rewardAds.OnReward += OnReward;
             // Parented with worldPositionStays false so it keeps its prefab layout under the
             // Canvas.
-            sys.SetParent(GameObject.Find("/Canvas").transform, false);
+            adsView.SetParent(GameObject.Find("/Canvas").transform, false);
         }
     }
 
